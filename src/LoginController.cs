@@ -38,7 +38,7 @@ public class LoginController
 	{
 		PlayerPrefs.SetInt("LoginMethod", (int)method);
 		// Email sign-in reports to the login screen; social providers go to AppController instead.
-		if (method == LoginProvider.candybar)
+		if (method == LoginProvider.velreria)
 		{
 
 			SceneController.LoginScreen.OnSignedIn(true);
@@ -191,7 +191,7 @@ public class LoginController
 						{ RequestHelper.kPasswordParam, password }
 					};
 		
-		RequestHelper.RequestLogin(OnCandyRegistered, LoginProvider.candybar, userData);
+		RequestHelper.RequestLogin(OnCandyRegistered, LoginProvider.velreria, userData);
 	}
 
 
@@ -207,7 +207,7 @@ public class LoginController
 
 			// OnLoggedIn runs before the token is stored, so the login screen callback still sees
 			// no stored AccessToken and IsLoggedIn is false at that point.
-			OnLoggedIn(LoginProvider.candybar);
+			OnLoggedIn(LoginProvider.velreria);
 			
 			Debug.Log("AccesToken received");
 			PlayerPrefs.SetString("AccessToken", userInfo[RequestHelper.kAccessTokenParam]);

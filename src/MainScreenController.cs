@@ -64,7 +64,7 @@ public class MainScreenController : STL250ScreenController {
             case TabBarItem.About:
                 SceneController.ShowScreen(SceneController.AboutScreen);
                 break;
-            case TabBarItem.HowTo:
+            case TabBarItem.HowToPlay:
                 SceneController.ShowScreen(SceneController.HowToScreen);
                 break;
             case TabBarItem.Play:

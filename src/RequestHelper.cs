@@ -10,7 +10,8 @@ public enum LoginProvider
 	velreria,
 	facebook,
 	google,
-	twitter
+	twitter,
+	none
 };
 
 public static class RequestHelper

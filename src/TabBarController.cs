@@ -105,7 +105,7 @@ public class TabBarController : MonoBehaviour
         hiddenY = - Screen.height / 2 - AppProperties.TABBAR_HEIGHT / 1.5f;
 	}
 
-    public void Show(bool show, bool animated = true)
+    public void Show(bool show = true, bool animated = true)
     {
 		// Show always switches back to the unified prefab, so a split prefab chosen by
 		// SetSplitColor lasts only until the next Show call.
