@@ -1,0 +1,80 @@
+// Stand-in for the Unity engine: the API a host (the player program, tests) uses to run frames
+// and to play the device: location, heading, gyro, network, screen, pointer, keys, IMGUI.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Host
+	{
+		public static TextWriter Out = Console.Out;
+		public static readonly List<string> Printed = new List<string>();
+		public static string ServerUrl = Environment.GetEnvironmentVariable("UNITY_SERVER_URL");
+
+		public static void Frame(float deltaTime) { Engine.Frame(deltaTime); }
+		public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
+		public static void Quit()
+		{
+			Engine.Broadcast("OnApplicationQuit", null);
+			PlayerPrefs.Save();
+		}
+		public static void Reset()
+		{
+			Engine.Reset();
+			Time.Reset();
+			Input.Reset();
+			Screen.Reset();
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			GUI.Reset();
+			PlayerPrefs.Unload();
+			Printed.Clear();
+		}
+		public static void Print(string line)
+		{
+			lock (Printed) Printed.Add(line);
+			Out.WriteLine(line);
+			Out.Flush();
+		}
+		public static GameObject[] AllGameObjects() { return Engine.objects.Where(g => !g.destroyed).ToArray(); }
+
+		public static void SetLocation(float lat, float lon, float accuracy) { Input.location.SetFix(lat, lon, accuracy); }
+		public static void SetHeading(float deg) { Input.compass.heading = deg; }
+		public static void SetGyro(Quaternion attitude) { Input.gyro.att = attitude; }
+		public static void SetNetwork(bool reachable)
+		{
+			Application.internetReachability = reachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+		}
+		public static void SetScreen(int width, int height, float dpi) { Screen.Set(width, height, dpi); }
+		public static void SetPointer(Vector3 screenPos, bool down) { Input.SetPointer(screenPos, down); }
+		public static void PressKey(KeyCode key) { Input.PressKey(key); }
+		public static void ClickGUIButton(string caption) { GUI.clicks.Add(caption); }
+		public static void TypeGUIText(string text) { GUI.typed = text; }
+	}
+
+	public static class Time
+	{
+		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float smoothDeltaTime { get { return deltaTime; } }
+		public static float timeSinceLevelLoad { get { return time; } }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float timeScale { get; set; } = 1f;
+		public static int frameCount { get; private set; }
+		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+
+		internal static void Advance(float dt)
+		{
+			frameCount++;
+			unscaledDeltaTime = dt;
+			unscaledTime += dt;
+			deltaTime = dt * timeScale;
+			time += deltaTime;
+		}
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
+	}
+}

@@ -1,0 +1,203 @@
+// Stand-in for the Unity engine: textures. Sizes are real (read from PNG/JPEG headers) and
+// EncodeToPNG writes a real PNG; there is no renderer, so pixels are kept only as SetPixels leaves them.
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
+	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, Default = 7 }
+	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode { get; set; }
+		public int anisoLevel { get; set; } = 1;
+	}
+
+	public class Texture2D : Texture
+	{
+		Color32[] pixels;
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			this.width = width; this.height = height; this.format = format; mipmapCount = mipmap ? 2 : 1;
+		}
+		public TextureFormat format { get; private set; }
+		public int mipmapCount { get; private set; }
+
+		// Reads the size from PNG or JPEG data; anything else leaves the 8x8 "missing image" texture.
+		public bool LoadImage(byte[] data)
+		{
+			pixels = null;
+			if (TryReadSize(data, out int w, out int h)) { width = w; height = h; format = TextureFormat.ARGB32; return true; }
+			width = height = 8;
+			return false;
+		}
+		internal static bool TryReadSize(byte[] d, out int w, out int h)
+		{
+			w = h = 0;
+			if (d == null) return false;
+			if (d.Length >= 24 && d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
+			{
+				w = d[16] << 24 | d[17] << 16 | d[18] << 8 | d[19];
+				h = d[20] << 24 | d[21] << 16 | d[22] << 8 | d[23];
+				return w > 0 && h > 0;
+			}
+			if (d.Length < 4 || d[0] != 0xFF || d[1] != 0xD8) return false;
+			for (int i = 2; i + 9 < d.Length;)
+			{
+				if (d[i] != 0xFF) { i++; continue; }
+				int marker = d[i + 1];
+				if (marker == 0xFF) { i++; continue; }
+				if (marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7)) { i += 2; continue; }
+				int len = d[i + 2] << 8 | d[i + 3];
+				if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+				{
+					h = d[i + 5] << 8 | d[i + 6];
+					w = d[i + 7] << 8 | d[i + 8];
+					return w > 0 && h > 0;
+				}
+				i += 2 + len;
+			}
+			return false;
+		}
+
+		public void Apply() { }
+		public void Apply(bool updateMipmaps) { }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		public bool Resize(int width, int height) { this.width = width; this.height = height; pixels = null; return true; }
+		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels()[y * width + x] = c; }
+		public Color GetPixel(int x, int y) { return pixels == null ? Color.clear : (Color)pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+		public void SetPixels(Color[] colors) { var p = Pixels(); for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i]; }
+		public Color[] GetPixels() { return pixels == null ? new Color[width * height] : pixels.Select(c => (Color)c).ToArray(); }
+		public void SetPixels32(Color32[] colors) { var p = Pixels(); Array.Copy(colors, p, Math.Min(p.Length, colors.Length)); }
+		public Color32[] GetPixels32() { return (Color32[])Pixels().Clone(); }
+		Color32[] Pixels() { return pixels ??= new Color32[width * height]; }
+
+		public byte[] EncodeToPNG()
+		{
+			bool alpha = format != TextureFormat.RGB24 && format != TextureFormat.RGB565;
+			int bpp = alpha ? 4 : 3;
+			var raw = new MemoryStream();
+			using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+			{
+				var row = new byte[1 + width * bpp];
+				for (int y = height - 1; y >= 0; y--) // PNG rows go top-down; texture rows bottom-up
+				{
+					if (pixels != null)
+						for (int x = 0; x < width; x++)
+						{
+							Color32 c = pixels[y * width + x];
+							int o = 1 + x * bpp;
+							row[o] = c.r; row[o + 1] = c.g; row[o + 2] = c.b;
+							if (alpha) row[o + 3] = c.a;
+						}
+					z.Write(row, 0, row.Length);
+				}
+			}
+			var png = new MemoryStream();
+			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
+			var ihdr = new byte[13];
+			Put32(ihdr, 0, width); Put32(ihdr, 4, height);
+			ihdr[8] = 8; ihdr[9] = (byte)(alpha ? 6 : 2);
+			Chunk(png, "IHDR", ihdr);
+			Chunk(png, "IDAT", raw.ToArray());
+			Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+		public byte[] EncodeToJPG() { return EncodeToPNG(); }
+		public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
+
+		static void Put32(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
+		static void Chunk(Stream s, string type, byte[] data)
+		{
+			var head = new byte[8];
+			Put32(head, 0, data.Length);
+			for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
+			s.Write(head);
+			s.Write(data);
+			uint crc = 0xFFFFFFFF;
+			crc = Crc(crc, head, 4, 4);
+			crc = Crc(crc, data, 0, data.Length);
+			var tail = new byte[4];
+			Put32(tail, 0, (int)(crc ^ 0xFFFFFFFF));
+			s.Write(tail);
+		}
+		static uint[] crcTable;
+		static uint Crc(uint crc, byte[] b, int off, int len)
+		{
+			if (crcTable == null)
+			{
+				var t = new uint[256];
+				for (uint n = 0; n < 256; n++) { uint c = n; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1; t[n] = c; }
+				crcTable = t;
+			}
+			for (int i = off; i < off + len; i++) crc = crcTable[(crc ^ b[i]) & 0xFF] ^ (crc >> 8);
+			return crc;
+		}
+
+		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
+		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
+	}
+
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; this.depth = depth; this.format = format; }
+		public int depth { get; set; }
+		public RenderTextureFormat format { get; set; }
+		public static RenderTexture active { get; set; }
+		public bool Create() { return true; }
+		public void Release() { }
+		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
+	}
+
+	public struct WebCamDevice
+	{
+		public string name { get; internal set; }
+		public bool isFrontFacing { get; internal set; }
+	}
+
+	// One back-facing camera that plays and stops; frames stay blank.
+	public class WebCamTexture : Texture
+	{
+		public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0", isFrontFacing = false } }; } }
+		public WebCamTexture() : this("", 640, 480, 30) { }
+		public WebCamTexture(string deviceName) : this(deviceName, 640, 480, 30) { }
+		public WebCamTexture(int requestedWidth, int requestedHeight, int requestedFPS) : this("", requestedWidth, requestedHeight, requestedFPS) { }
+		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) : this(deviceName, requestedWidth, requestedHeight, 30) { }
+		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
+		{
+			this.deviceName = string.IsNullOrEmpty(deviceName) ? devices[0].name : deviceName;
+			this.requestedWidth = requestedWidth; this.requestedHeight = requestedHeight; this.requestedFPS = requestedFPS;
+		}
+		public string deviceName { get; set; }
+		public int requestedWidth { get; set; }
+		public int requestedHeight { get; set; }
+		public float requestedFPS { get; set; }
+		public bool isPlaying { get; private set; }
+		public bool didUpdateThisFrame { get { return isPlaying; } }
+		public int videoRotationAngle { get { return 90; } }
+		public bool videoVerticallyMirrored { get { return false; } }
+		public override int width { get { return isPlaying ? requestedWidth : 16; } set { } }
+		public override int height { get { return isPlaying ? requestedHeight : 16; } set { } }
+		public void Play() { isPlaying = true; }
+		public void Pause() { isPlaying = false; }
+		public void Stop() { isPlaying = false; }
+		public Color[] GetPixels() { return new Color[width * height]; }
+		public Color32[] GetPixels32() { return new Color32[width * height]; }
+	}
+}
