@@ -1,5 +1,5 @@
 // Stand-in for WebViewObject (native web view plug-in): no browser; it keeps its margins and
-// visibility and prints the pages it would load as "webview: URL".
+// visibility; nothing here loads a page.
 using System;
 using UnityEngine;
 
@@ -19,5 +19,4 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetVisibility(bool v) { visibility = v; }
 
-	public void LoadURL(string url) { Host.Print("webview: " + url); }
 }
