@@ -88,16 +88,14 @@ public class Screenshot : MonoBehaviour
 	}
 	
 	public static void SaveImageAtPathToGallery ( string texturePath ) {
-		_AddImageToGallery ( texturePath );
+		byte[] bytes = File.ReadAllBytes( texturePath );
+		SaveImageBytesToGallery( bytes, bytes.Length );
 	}
 	
 	public static void SaveImageBytesToGallery ( byte[] bytes, int len ) {
 		_AddImageBytesToGallery ( bytes, len );
 	}
 	
-	private static void _AddImageToGallery ( string path ) {
-		Debug.Log ( "_AddImageToGallery not implemented" );
-	}
 	/// <summary>
 	/// Calls a method on the current Android activity that must be provided by the app's native
 	/// activity class; this only works on Android.

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: immediate-mode GUI. Nothing is drawn; a host presses a button by
-// its caption (Host.ClickGUIButton), types into the next text field (Host.TypeGUIText), and key
-// presses arrive as Event.current.
+// its caption (Host.ClickGUIButton), types into the next text field (Host.TypeGUIText), key
+// presses arrive as Event.current, and the last Repaint's label texts are kept (Host.GUILabels).
 using System;
 using System.Collections.Generic;
 
@@ -152,6 +152,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<string> clicks = new List<string>();
 		internal static string typed;
+		internal static readonly List<string> labels = new List<string>();
 		static GUISkin defaultSkin = new GUISkin { name = "GameSkin" };
 		static GUISkin currentSkin;
 
@@ -167,13 +168,14 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			clicks.Clear(); typed = null; currentSkin = null; defaultSkin = new GUISkin { name = "GameSkin" };
+			clicks.Clear(); labels.Clear(); typed = null; currentSkin = null; defaultSkin = new GUISkin { name = "GameSkin" };
 			enabled = true; changed = false; color = backgroundColor = contentColor = Color.white; matrix = Matrix4x4.identity;
 		}
 
 		// One OnGUI pass per event: Layout, each key or pointer event of the frame, then Repaint.
 		internal static void RunOnGUI(MonoBehaviour[] behaviours)
 		{
+			labels.Clear();
 			if (behaviours.Length == 0) return;
 			var events = new List<Event> { new Event { type = EventType.Layout } };
 			Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
@@ -210,10 +212,11 @@ namespace UnityEngine
 			return t;
 		}
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Label(Rect position, GUIContent content) { }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+		static void Drawn(string text) { if (Event.current != null && Event.current.type == EventType.Repaint) labels.Add(text); }
+		public static void Label(Rect position, string text) { Drawn(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Drawn(text); }
+		public static void Label(Rect position, GUIContent content) { Drawn(content?.text); }
+		public static void Label(Rect position, GUIContent content, GUIStyle style) { Drawn(content?.text); }
 		public static void Label(Rect position, Texture image) { }
 		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }

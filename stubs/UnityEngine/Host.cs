@@ -11,6 +11,8 @@ namespace UnityEngine
 	{
 		public static TextWriter Out = Console.Out;
 		public static readonly List<string> Printed = new List<string>();
+		/// <summary>Calls made on Android objects ("class.method" and the arguments), oldest first.</summary>
+		public static readonly List<(string method, object[] args)> AndroidCalls = new List<(string, object[])>();
 		public static string ServerUrl = Environment.GetEnvironmentVariable("UNITY_SERVER_URL");
 
 		public static void Frame(float deltaTime) { Engine.Frame(deltaTime); }
@@ -30,6 +32,7 @@ namespace UnityEngine
 			GUI.Reset();
 			PlayerPrefs.Unload();
 			Printed.Clear();
+			AndroidCalls.Clear();
 		}
 		public static void Print(string line)
 		{
@@ -51,6 +54,8 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 		public static void ClickGUIButton(string caption) { GUI.clicks.Add(caption); }
 		public static void TypeGUIText(string text) { GUI.typed = text; }
+		/// <summary>Texts of the GUI.Label calls of the last frame's Repaint pass, in drawing order.</summary>
+		public static string[] GUILabels() { return GUI.labels.ToArray(); }
 	}
 
 	public static class Time

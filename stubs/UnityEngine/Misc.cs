@@ -237,7 +237,7 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return new RaycastHit[0]; }
 	}
 
-	// Android bridge: nothing to call; calls are logged and return defaults.
+	// Android bridge: nothing to call; calls are logged, kept in Host.AndroidCalls and return defaults.
 	public class AndroidJavaObject : IDisposable
 	{
 		readonly string className;
@@ -247,7 +247,11 @@ namespace UnityEngine
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(what);
 			return default;
 		}
-		public void Call(string methodName, params object[] args) { Debug.Log("AndroidJavaObject: " + className + "." + methodName + "()"); }
+		public void Call(string methodName, params object[] args)
+		{
+			Debug.Log("AndroidJavaObject: " + className + "." + methodName + "()");
+			Host.AndroidCalls.Add((className + "." + methodName, args));
+		}
 		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Default<T>(className + "." + methodName); }
 		public void CallStatic(string methodName, params object[] args) { Debug.Log("AndroidJavaObject: " + className + "." + methodName + "() (static)"); }
 		public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return Default<T>(className + "." + methodName); }

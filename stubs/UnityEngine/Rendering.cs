@@ -115,7 +115,8 @@ namespace UnityEngine
 		public float pixelWidth { get { return pixelRect.width; } }
 		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { return pixelHeight > 0 ? pixelWidth / pixelHeight : 1f; } }
-		public void Render() { }
+		// Nothing is drawn; scripts on the camera's object get OnPostRender, as after a real render.
+		public void Render() { gameObject.SendMessage("OnPostRender", SendMessageOptions.DontRequireReceiver); }
 
 		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
