@@ -13,6 +13,10 @@ namespace UnityEngine
 		public static readonly List<string> Printed = new List<string>();
 		/// <summary>Calls made on Android objects ("class.method" and the arguments), oldest first.</summary>
 		public static readonly List<(string method, object[] args)> AndroidCalls = new List<(string, object[])>();
+		internal static int pendingRequests, startedRequests;
+		/// <summary>WWW requests not answered yet, and all started so far: a host stepping simulated time waits for them.</summary>
+		public static int PendingRequests { get { return System.Threading.Volatile.Read(ref pendingRequests); } }
+		public static int StartedRequests { get { return System.Threading.Volatile.Read(ref startedRequests); } }
 		public static string ServerUrl = Environment.GetEnvironmentVariable("UNITY_SERVER_URL");
 
 		public static void Frame(float deltaTime) { Engine.Frame(deltaTime); }

@@ -30,6 +30,8 @@ namespace UnityEngine
 			if (headers != null) foreach (DictionaryEntry e in headers) hs.Add(new KeyValuePair<string, string>(e.Key.ToString(), e.Value?.ToString() ?? ""));
 			bool online = Application.internetReachability != NetworkReachability.NotReachable;
 			string target = Redirect(url);
+			Interlocked.Increment(ref Host.pendingRequests);
+			Interlocked.Increment(ref Host.startedRequests);
 			Task.Run(() => Fetch(target, postData, hs, online));
 		}
 
@@ -87,7 +89,7 @@ namespace UnityEngine
 			}
 			catch (TaskCanceledException) { err = cancel.IsCancellationRequested ? "Aborted" : "Request timeout"; }
 			catch (Exception e) { err = e.Message; }
-			finally { done = true; }
+			finally { done = true; Interlocked.Decrement(ref Host.pendingRequests); }
 		}
 
 		public string url { get; private set; }
