@@ -323,7 +323,7 @@ public class AppController : MonoBehaviour {
 			
 			case ShareButton.Mail :
                 // With no photo, falls back to a mailto link with the text in the body.
-                if (item.CapturedPhotoPath.Equals(string.Empty))
+                if (string.IsNullOrEmpty(item.CapturedPhotoPath))
                 {
 					string emailURL = "mailto:?subject=Leave It Better CC&body=" + text;
                 	Application.OpenURL(System.Uri.EscapeUriString(emailURL));

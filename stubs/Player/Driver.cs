@@ -252,10 +252,14 @@ namespace Player
 			if (Popup is GameObject popup && popup.activeInHierarchy) o.WriteLine("popup: " + Buttons(popup));
 			if (SceneController.WebViewObject.gameObject.activeInHierarchy && SceneController.WebViewObject.visibility)
 				o.WriteLine("web view: " + Buttons(SceneController.WebViewObject.gameObject));
+			if (AR.arCamera != null && AR.arCamera.cameraPreviewObj.activeInHierarchy) o.WriteLine("camera: preview on");
 			if (screen == SceneController.GameScreen) {
-				if (AR.arCamera != null && AR.arCamera.cameraPreviewObj.activeInHierarchy) o.WriteLine("camera: preview on");
 				foreach (ARItem item in UnityEngine.Object.FindObjectsOfType<ARItem>())
 					if (item.SourceItem != null) o.WriteLine("ar item: " + item.SourceItem.Title + ", " + Mathf.RoundToInt(item.SourceItem.Distance.magnitude) + " m");
+				if (GameScreenController.state == GameState.Map && UnityEngine.Object.FindObjectOfType<AR>() is AR ar) {
+					var marks = ar.markerParent.Cast<Transform>().Select(t => t.GetComponent<MeshRenderer>().material.mainTexture).ToList();
+					o.WriteLine("map: zoom " + SceneController.GameScreen.mapContainer.zoom + ", " + marks.Count + " markers, " + marks.Count(t => t == ar.transparentOfferTex || t == ar.transparentCakeTex) + " ghost");
+				}
 			}
 			return o.ToString();
 		}
@@ -266,7 +270,7 @@ namespace Player
 			var buttons = new List<string>();
 			var fields = new List<string>();
 			foreach (GameObject go in Visible(scope)) {
-				if (go.GetComponent<UIInput>() is UIInput input) { fields.Add(go.name + " \"" + input.value + "\""); continue; }
+				if (go.GetComponent<UIInput>() is UIInput input) { fields.Add(go.name + " \"" + (input.label != null ? input.label.text : input.value) + "\""); continue; }
 				if (go.GetComponent<UIButtonMessage>() != null) buttons.Add(Caption(go));
 				if (go.GetComponent<UISprite>() is UISprite sprite && sprite.spriteName != null && sprite.spriteName.StartsWith("Label-")) texts.Add("(" + sprite.spriteName + ")");
 				if (go.GetComponent<UITexture>() is UITexture tex && tex.mainTexture != null) texts.Add("(image " + tex.mainTexture.width + "x" + tex.mainTexture.height + ")");
