@@ -22,6 +22,7 @@ public class MapScreenController : STL250ScreenController {
     private STL250Item       currentItem;
     private float            lastRefreshTime;
     private float            refreshInterval = 15f;
+    private bool             mapInList;
 
 	// Use this for initialization
 	void Start () 
@@ -112,7 +113,9 @@ public class MapScreenController : STL250ScreenController {
             // The list height is twice the GoogleMap size.
             float mapHeight = mapTexture.GetComponent<GoogleMap>().size * 2;
             Debug.Log("Map Height: " + mapHeight);
-            scrollList.AddItemToList(mapTexture.transform, mapHeight);
+            // The map joins the list once, as item 0, which OnHide's Clear(1) keeps.
+            if (!mapInList) scrollList.AddItemToList(mapTexture.transform, mapHeight);
+            mapInList = true;
         } 
         else
         {
@@ -171,7 +174,7 @@ public class MapScreenController : STL250ScreenController {
 
 	public override void OnHide()
 	{
-		// Clears the scroll list, passing 1 to Clear.
+		// Clears the scroll list after item 0, the static map.
 		scrollList.Clear(1);
 	}
 }
