@@ -20,8 +20,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;    // what the coroutine yielded last
 		internal int waitFrame;     // frame in which it yielded
@@ -48,7 +46,7 @@ namespace UnityEngine
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 
-		internal class Invocation { public MonoBehaviour owner; public string method; public float due, repeat; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float due; }
 
 		// ---- reflection
 		static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
@@ -81,7 +79,7 @@ namespace UnityEngine
 			var m = FindMethod(mb.GetType(), name, 0);
 			if (m == null) return;
 			object r = Call(mb, m);
-			if (r is IEnumerator e && !mb.destroyed) StartCoroutine(mb, e, null);
+			if (r is IEnumerator e && !mb.destroyed) StartCoroutine(mb, e);
 		}
 
 		// ---- objects and life cycle
@@ -215,7 +213,7 @@ namespace UnityEngine
 						continue;
 					}
 					object r = Call(mb, m, value);
-					if (r is IEnumerator e && !mb.destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e, null);
+					if (r is IEnumerator e && !mb.destroyed && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e);
 				}
 			}
 			if (!handled && options == SendMessageOptions.RequireReceiver)
@@ -223,7 +221,7 @@ namespace UnityEngine
 		}
 
 		// ---- coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
 			if (mb.destroyed || !mb.gameObject.activeInHierarchy)
@@ -231,7 +229,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = mb, root = routine, methodName = methodName };
+			var co = new Coroutine { owner = mb };
 			co.stack.Push(routine);
 			mb.routines.Add(co);
 			routines.Add(co);
@@ -292,9 +290,9 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time)
 		{
-			invokes.Add(new Invocation { owner = mb, method = method, due = Time.time + time, repeat = repeat });
+			invokes.Add(new Invocation { owner = mb, method = method, due = Time.time + time });
 		}
 
 		static void RunInvokes()
@@ -302,7 +300,7 @@ namespace UnityEngine
 			foreach (var inv in invokes.ToArray())
 			{
 				if (!invokes.Contains(inv) || Time.time < inv.due) continue;
-				if (inv.repeat > 0f) inv.due += inv.repeat; else invokes.Remove(inv);
+				invokes.Remove(inv);
 				if (inv.owner.destroyed) continue;
 				var m = FindMethod(inv.owner.GetType(), inv.method, 0);
 				if (m == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
@@ -335,7 +333,6 @@ namespace UnityEngine
 				pendingDestroy.Remove(p);
 				if (!p.Key.destroyed) DestroyNow(p.Key);
 			}
-			Input.EndFrame();
 		}
 
 		internal static void Broadcast(string name, object arg)

@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine: the API a host (the player program, tests) uses to run frames
-// and to play the device: location, heading, gyro, network, screen, pointer, keys, IMGUI.
+// and to play the device: location, heading, network, screen, pointer, keys, IMGUI.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,10 +10,10 @@ namespace UnityEngine
 	{
 		public static TextWriter Out = Console.Out;
 		public static readonly List<string> Printed = new List<string>();
-		/// <summary>Calls made on Android objects ("class.method" and the arguments), oldest first.</summary>
+		// Calls made on Android objects ("class.method" and the arguments), oldest first.
 		public static readonly List<(string method, object[] args)> AndroidCalls = new List<(string, object[])>();
 		internal static int pendingRequests, startedRequests;
-		/// <summary>WWW requests not answered yet, and all started so far: a host stepping simulated time waits for them.</summary>
+		// WWW requests not answered yet, and all started so far: a host stepping simulated time waits for them.
 		public static int PendingRequests { get { return System.Threading.Volatile.Read(ref pendingRequests); } }
 		public static int StartedRequests { get { return System.Threading.Volatile.Read(ref startedRequests); } }
 		public static string ServerUrl = Environment.GetEnvironmentVariable("UNITY_SERVER_URL");
@@ -44,11 +43,9 @@ namespace UnityEngine
 			Out.WriteLine(line);
 			Out.Flush();
 		}
-		public static GameObject[] AllGameObjects() { return Engine.objects.Where(g => !g.destroyed).ToArray(); }
 
 		public static void SetLocation(float lat, float lon, float accuracy) { Input.location.SetFix(lat, lon, accuracy); }
 		public static void SetHeading(float deg) { Input.compass.heading = deg; }
-		public static void SetGyro(Quaternion attitude) { Input.gyro.att = attitude; }
 		public static void SetNetwork(bool reachable)
 		{
 			Application.internetReachability = reachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
@@ -58,32 +55,22 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 		public static void ClickGUIButton(string caption) { GUI.clicks.Add(caption); }
 		public static void TypeGUIText(string text) { GUI.typed = text; }
-		/// <summary>Texts of the GUI.Label calls of the last frame's Repaint pass, in drawing order.</summary>
+		// Texts of the GUI.Label calls of the last frame's Repaint pass, in drawing order.
 		public static string[] GUILabels() { return GUI.labels.ToArray(); }
 	}
 
 	public static class Time
 	{
-		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt;
-			unscaledTime += dt;
-			deltaTime = dt * timeScale;
+			deltaTime = dt;
 			time += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { time = deltaTime = 0f; frameCount = 0; }
 	}
 }

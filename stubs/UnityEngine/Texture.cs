@@ -1,24 +1,17 @@
 // Stand-in for the Unity engine: textures. Sizes are real (read from PNG/JPEG headers) and
-// EncodeToPNG writes a real PNG; there is no renderer, so pixels are kept only as SetPixels leaves them.
-using System;
+// EncodeToPNG writes a real PNG; there is no renderer, so pixels are kept only as SetPixel leaves them.
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, Default = 7 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+	public enum TextureFormat { RGB24 = 3, ARGB32 = 5, RGB565 = 7 }
+	public enum RenderTextureFormat { ARGB32 = 0 }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 	}
 
 	public class Texture2D : Texture
@@ -27,10 +20,9 @@ namespace UnityEngine
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
-			this.width = width; this.height = height; this.format = format; mipmapCount = mipmap ? 2 : 1;
+			this.width = width; this.height = height; this.format = format;
 		}
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get; private set; }
 
 		// Reads the size from PNG or JPEG data; anything else leaves the 8x8 "missing image" texture.
 		public bool LoadImage(byte[] data)
@@ -70,18 +62,9 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-		public bool Resize(int width, int height) { this.width = width; this.height = height; pixels = null; return true; }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels()[y * width + x] = c; }
-		public Color GetPixel(int x, int y) { return pixels == null ? Color.clear : (Color)pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixels(Color[] colors) { var p = Pixels(); for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i]; }
-		public Color[] GetPixels() { return pixels == null ? new Color[width * height] : pixels.Select(c => (Color)c).ToArray(); }
-		public void SetPixels32(Color32[] colors) { var p = Pixels(); Array.Copy(colors, p, Math.Min(p.Length, colors.Length)); }
-		public Color32[] GetPixels32() { return (Color32[])Pixels().Clone(); }
 		Color32[] Pixels() { return pixels ??= new Color32[width * height]; }
 
 		public byte[] EncodeToPNG()
@@ -115,8 +98,6 @@ namespace UnityEngine
 			Chunk(png, "IEND", new byte[0]);
 			return png.ToArray();
 		}
-		public byte[] EncodeToJPG() { return EncodeToPNG(); }
-		public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
 
 		static void Put32(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
 		static void Chunk(Stream s, string type, byte[] data)
@@ -145,23 +126,12 @@ namespace UnityEngine
 			for (int i = off; i < off + len; i++) crc = crcTable[(crc ^ b[i]) & 0xFF] ^ (crc >> 8);
 			return crc;
 		}
-
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
-		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
 	}
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; this.depth = depth; this.format = format; }
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
 		public static RenderTexture active { get; set; }
-		public bool Create() { return true; }
-		public void Release() { }
-		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture { width = width, height = height }; }
 		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
@@ -175,29 +145,17 @@ namespace UnityEngine
 	public class WebCamTexture : Texture
 	{
 		public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0", isFrontFacing = false } }; } }
-		public WebCamTexture() : this("", 640, 480, 30) { }
-		public WebCamTexture(string deviceName) : this(deviceName, 640, 480, 30) { }
-		public WebCamTexture(int requestedWidth, int requestedHeight, int requestedFPS) : this("", requestedWidth, requestedHeight, requestedFPS) { }
-		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) : this(deviceName, requestedWidth, requestedHeight, 30) { }
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
 		{
-			this.deviceName = string.IsNullOrEmpty(deviceName) ? devices[0].name : deviceName;
-			this.requestedWidth = requestedWidth; this.requestedHeight = requestedHeight; this.requestedFPS = requestedFPS;
+			this.requestedWidth = requestedWidth; this.requestedHeight = requestedHeight;
 		}
-		public string deviceName { get; set; }
 		public int requestedWidth { get; set; }
 		public int requestedHeight { get; set; }
-		public float requestedFPS { get; set; }
 		public bool isPlaying { get; private set; }
-		public bool didUpdateThisFrame { get { return isPlaying; } }
 		public int videoRotationAngle { get { return 90; } }
-		public bool videoVerticallyMirrored { get { return false; } }
-		public override int width { get { return isPlaying ? requestedWidth : 16; } set { } }
-		public override int height { get { return isPlaying ? requestedHeight : 16; } set { } }
+		public override int width { get { return isPlaying ? requestedWidth : 16; } }
+		public override int height { get { return isPlaying ? requestedHeight : 16; } }
 		public void Play() { isPlaying = true; }
-		public void Pause() { isPlaying = false; }
 		public void Stop() { isPlaying = false; }
-		public Color[] GetPixels() { return new Color[width * height]; }
-		public Color32[] GetPixels32() { return new Color32[width * height]; }
 	}
 }

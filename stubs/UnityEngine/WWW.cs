@@ -12,20 +12,16 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
 		string err;
 		byte[] data;
-		Dictionary<string, string> headersIn = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
-			this.url = url;
 			var hs = new List<KeyValuePair<string, string>>();
 			if (headers != null) foreach (DictionaryEntry e in headers) hs.Add(new KeyValuePair<string, string>(e.Key.ToString(), e.Value?.ToString() ?? ""));
 			bool online = Application.internetReachability != NetworkReachability.NotReachable;
@@ -72,14 +68,9 @@ namespace UnityEngine
 					}
 					else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				}
-				using (var resp = await client.SendAsync(req, cancel.Token))
+				using (var resp = await client.SendAsync(req))
 				{
 					data = await resp.Content.ReadAsByteArrayAsync();
-					var hin = new Dictionary<string, string>();
-					hin["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-					foreach (var h in resp.Headers) hin[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (var h in resp.Content.Headers) hin[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					headersIn = hin;
 					if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
 			}
@@ -87,18 +78,14 @@ namespace UnityEngine
 			{
 				err = se.SocketErrorCode == SocketError.HostNotFound || se.SocketErrorCode == SocketError.TryAgain ? "Cannot resolve destination host" : "Cannot connect to destination host";
 			}
-			catch (TaskCanceledException) { err = cancel.IsCancellationRequested ? "Aborted" : "Request timeout"; }
+			catch (TaskCanceledException) { err = "Request timeout"; }
 			catch (Exception e) { err = e.Message; }
 			finally { done = true; Interlocked.Decrement(ref Host.pendingRequests); }
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public float uploadProgress { get { return done ? 1f : 0f; } }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }
-		public int size { get { return bytes.Length; } }
 		public string text
 		{
 			get
@@ -109,12 +96,5 @@ namespace UnityEngine
 			}
 		}
 		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
-		public Dictionary<string, string> responseHeaders { get { return done ? headersIn : new Dictionary<string, string>(); } }
-		public void Dispose() { if (!done) cancel.Cancel(); }
-
-		public static string EscapeURL(string s) { return System.Web.HttpUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return System.Web.HttpUtility.UrlDecode(s); }
 	}
 }
