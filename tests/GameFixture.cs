@@ -112,17 +112,19 @@ namespace Tests
 			}
 			foreach (var (f, value) in initial) {
 				if (!f.IsInitOnly) f.SetValue(null, Copy(value));
-				else if (f.GetValue(null) is IList list && !(list is Array) && value is IList old) { list.Clear(); foreach (object x in old) list.Add(x); }
 				else if (f.GetValue(null) is IDictionary dict && value is IDictionary oldDict) { dict.Clear(); foreach (DictionaryEntry e in oldDict) dict.Add(e.Key, e.Value); }
+				else if (f.GetValue(null) is IEnumerable set && !(set is Array) && value is IEnumerable old && set.GetType().GetMethod("Clear") is MethodInfo clear) {
+					clear.Invoke(set, null);
+					foreach (object x in old) set.GetType().GetMethod("Add").Invoke(set, new[] { x });
+				}
 			}
 		}
 
 		static object Copy(object value)
 		{
 			if (value is Array array) return array.Clone();
-			if (value is IList list) { var copy = (IList)Activator.CreateInstance(value.GetType()); foreach (object x in list) copy.Add(x); return copy; }
-			if (value is IDictionary dict) { var copy = (IDictionary)Activator.CreateInstance(value.GetType()); foreach (DictionaryEntry e in dict) copy.Add(e.Key, e.Value); return copy; }
-			return value;
+			// List, HashSet and Dictionary each have a constructor copying another of their kind.
+			return value is IEnumerable && !(value is string) ? Activator.CreateInstance(value.GetType(), value) : value;
 		}
 	}
 }

@@ -18,7 +18,6 @@ namespace Tests
 		GameFixture Collect(string place)
 		{
 			var game = new GameFixture();
-			FacebookAndroid.Reset(); // its granted permissions are kept in a set that the fixture does not put back
 			game.Server.Log = TextWriter.Synchronized(requests);
 			game.Start();
 			game.Run(place, "tap Sign Up", "type Email new@example.com", "type Password pw1234", "tap Sign Up");
