@@ -47,4 +47,18 @@ public class STL250Item : STL250Entity
 	public Vector2 Distance { get; set; }
 	public bool IsVendorItem { get; set; }
     public string CapturedPhotoPath { get; set; }
+
+	/// <summary>
+	/// Each list load parses new copies, so the same offer is the same item by ID.
+	/// </summary>
+	public override bool Equals(object obj)
+	{
+		STL250Item other = obj as STL250Item;
+		return other != null && other.ID == ID;
+	}
+
+	public override int GetHashCode()
+	{
+		return ID == null ? 0 : ID.GetHashCode();
+	}
 }

@@ -42,6 +42,10 @@ namespace Player
 			arItem.labelObj = arItem.textLabel.gameObject;
 			arItem.iconObj = Add<MeshRenderer>("Icon", arItem.gameObject);
 			ar._ARItemPrefab = arItem.gameObject;
+			ar.offerTex = new Texture2D(1, 1) { name = "OfferMarker" }; // solid markers for missing items, see-through (ghost) ones for vault items
+			ar.cakeTex = new Texture2D(1, 1) { name = "CakeMarker" };
+			ar.transparentOfferTex = new Texture2D(1, 1) { name = "GhostOfferMarker" };
+			ar.transparentCakeTex = new Texture2D(1, 1) { name = "GhostCakeMarker" };
 
 			// UI
 			var root = Obj("UIRoot", null, typeof(UIRoot));

@@ -24,7 +24,6 @@ public class MapNav : MonoBehaviour
 
 	public void MyUpdate()
 	{
-		zoom = Mathf.Clamp(zoom, minZoom, maxZoom);
 		float lat0 = Input.location.lastData.latitude, lon0 = Input.location.lastData.longitude;
 		double metresPerPixel = MetresPerPixel(lat0, zoom);
 		double metresPerDegree = 6378137.0 * Math.PI / 180.0;
