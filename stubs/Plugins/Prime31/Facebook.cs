@@ -2,8 +2,7 @@
 // FacebookManager, FacebookUtils): no network. Sign-in always succeeds for the local account
 // (Prime31.SocialAccount), with a token made from it; publish_actions is missing until
 // reauthorizeWithPublishPermissions grants it; posts and share dialogs print what would be sent
-// through Host.Print. Callbacks and events are raised at once. FacebookAndroid.Reset() forgets the
-// session and the event handlers (for tests).
+// through Host.Print. Callbacks and events are raised at once.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -65,14 +64,6 @@ public static class FacebookAndroid
 		parameters.TryGetValue("link", out link);
 		Host.Print("facebook share dialog: " + link);
 	}
-
-	public static void Reset()
-	{
-		accessToken = string.Empty;
-		permissions.Clear();
-		FacebookP31.instance.accessToken = null;
-		FacebookManager.Clear();
-	}
 }
 
 public static class FacebookManager
@@ -87,13 +78,6 @@ public static class FacebookManager
 	{
 		if (error == null) reauthorizationSucceededEvent?.Invoke();
 		else reauthorizationFailedEvent?.Invoke(error);
-	}
-
-	internal static void Clear()
-	{
-		preLoginSucceededEvent = null;
-		reauthorizationSucceededEvent = null;
-		reauthorizationFailedEvent = null;
 	}
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Twitter plug-in (TwitterCombo, TwitterManager): no network. The game
 // signs in and tweets through UniShare's TwitterUni; its stand-in raises loginSucceededEvent
-// after a successful Authorize. TwitterUni.Reset() clears these events (for tests).
+// after a successful Authorize.
 using System;
 
 public static class TwitterCombo
@@ -14,10 +14,4 @@ public static class TwitterManager
 	public static event Action<bool> tweetSheetCompletedEvent;
 
 	internal static void OnLoggedIn(string username) { loginSucceededEvent?.Invoke(username); }
-
-	internal static void Clear()
-	{
-		loginSucceededEvent = null;
-		tweetSheetCompletedEvent = null;
-	}
 }

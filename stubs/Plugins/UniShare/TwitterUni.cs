@@ -3,8 +3,7 @@
 // "<numeric user id>-<hash>", raises OnOauthCallBack(Twitter, true) and then Prime31's
 // TwitterManager.loginSucceededEvent. Share and ShareWithImage print "tweet: <text> [image <path>]"
 // through Host.Print and raise OnCallBack with SUCCESS; they fail, as the service would, when not
-// bound, with an empty text or a missing image. Everything is raised at once. TwitterUni.Reset()
-// drops the binding and every handler (for tests).
+// bound, with an empty text or a missing image. Everything is raised at once.
 using System;
 using System.IO;
 using UnityEngine;
@@ -34,12 +33,6 @@ public class TwitterUni
 {
 	static TwitterUni _instance;
 	public static TwitterUni instance { get { return _instance ?? (_instance = new TwitterUni()); } }
-
-	public static void Reset()
-	{
-		_instance = null;
-		TwitterManager.Clear();
-	}
 
 	public class OAuthTokens
 	{
