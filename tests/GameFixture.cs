@@ -57,6 +57,14 @@ namespace Tests
 			return this;
 		}
 
+		/// <summary>Signs a new player up by email on the login screen and waits for the main screen.</summary>
+		public GameFixture SignUp(string email = "new@example.com")
+		{
+			Run("tap Sign Up", "type Email " + email, "type Password secret", "tap Sign Up");
+			Assert.True(WaitUntil(() => Current == SceneController.MainScreen && !Driver.Sliding), "not on the main screen");
+			return this;
+		}
+
 		/// <summary>Quits (PlayerPrefs saved) and starts again on the same device and server.</summary>
 		public GameFixture Restart()
 		{

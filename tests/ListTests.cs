@@ -13,9 +13,8 @@ namespace Tests
 		static GameFixture SignedIn()
 		{
 			var game = new GameFixture().Start();
-			game.Run("gps 41.8795 -87.6311", "tap Sign Up", "type Email lists@example.com", "type Password pw", "tap Sign In", "wait 5");
-			Assert.Same(SceneController.MainScreen, game.Current);
-			return game;
+			game.Run("gps 41.8795 -87.6311");
+			return game.SignUp();
 		}
 
 		/// <summary>That player, who collected these offers (claimed through the game's RequestClaim) before the game restarted.</summary>

@@ -18,10 +18,7 @@ namespace Tests
 			var game = new GameFixture();
 			if (named) PlayerPrefs.SetString("ProvidedName", "Walker");
 			if (played) PlayerPrefs.SetInt("FirstLaunch", 1);
-			game.Start();
-			game.Run("tap Sign Up", "type Email new@example.com", "type Password secret", "tap Sign Up");
-			Assert.True(game.WaitUntil(() => game.Current == SceneController.MainScreen && !Driver.Sliding), "not on the main screen");
-			return game;
+			return game.Start().SignUp();
 		}
 
 		static int Count(GameFixture game, string printed) { return game.Printed.Count(p => p.StartsWith(printed)); }

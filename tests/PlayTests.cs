@@ -19,8 +19,7 @@ namespace Tests
 		/// <summary>A new user signs up, gets the fix (if any) and taps Play: the nickname screen, before Skip.</summary>
 		static GameFixture SignUpAndPlay(string fix)
 		{
-			var game = new GameFixture().Start();
-			game.Run("tap Sign Up", "type Email walker@example.com", "type Password walk123", "tap Sign In", "wait 5");
+			var game = new GameFixture().Start().SignUp();
 			if (fix != null) game.Run(fix);
 			game.Run("tap Play");
 			Assert.Same(SceneController.NicknameScreen, game.Current);

@@ -19,10 +19,8 @@ namespace Tests
 		{
 			var game = new GameFixture();
 			game.Server.Log = TextWriter.Synchronized(requests);
-			game.Start();
-			game.Run(place, "tap Sign Up", "type Email new@example.com", "type Password pw1234", "tap Sign Up");
-			Assert.True(game.WaitUntil(() => game.Current == SceneController.MainScreen), "not signed up");
-			game.Run("tap Play", "tap Skip");
+			game.Start().Run(place);
+			game.SignUp().Run("tap Play", "tap Skip");
 			Assert.True(game.WaitUntil(() => game.Screen().Contains("(Label-TapCollect)")), "nothing to collect");
 			game.Run("tap Collect");
 			Assert.Same(SceneController.DisplayScreen, game.Current);
