@@ -230,64 +230,38 @@ namespace Server
 			void Step ( double fromLat, double fromLon, double toLat, double toLon, string text ) {
 				int metres = ( int ) Math.Round( Distance( fromLat, fromLon, toLat, toLon ) );
 				total += metres;
-				steps.Add( new JsonObject { [ "distance" ] = DistanceJson( metres ), [ "duration" ] = DurationJson( metres ),
-					[ "start_location" ] = LatLng( fromLat, fromLon ), [ "end_location" ] = LatLng( toLat, toLon ),
-					[ "html_instructions" ] = text, [ "travel_mode" ] = "WALKING" } );
+				steps.Add( new JsonObject { [ "distance" ] = DistanceJson( metres ), [ "end_location" ] = LatLng( toLat, toLon ), [ "html_instructions" ] = text } );
 			}
 			string northSouth = lat2 > lat1 ? "north" : "south", eastWest = lon2 > lon1 ? "east" : "west";
 			if ( lat2 != lat1 ) Step( lat1, lon1, lat2, lon1, "Head <b>" + northSouth + "</b>" );
 			if ( lon2 != lon1 ) Step( lat2, lon1, lat2, lon2, lat2 == lat1 ? "Head <b>" + eastWest + "</b>"
 				: "Turn <b>" + ( ( northSouth == "north" ) == ( eastWest == "east" ) ? "right" : "left" ) + "</b> and walk <b>" + eastWest + "</b> to the destination" );
 			if ( steps.Count == 0 ) Step( lat1, lon1, lat2, lon2, "You are at the destination" );
-			JsonObject leg = new JsonObject { [ "distance" ] = DistanceJson( total ), [ "duration" ] = DurationJson( total ),
-				[ "start_address" ] = origin, [ "end_address" ] = destination,
-				[ "start_location" ] = LatLng( lat1, lon1 ), [ "end_location" ] = LatLng( lat2, lon2 ), [ "steps" ] = steps };
-			return new JsonObject { [ "routes" ] = new JsonArray( new JsonObject { [ "summary" ] = "", [ "legs" ] = new JsonArray( leg ),
-				[ "overview_polyline" ] = new JsonObject { [ "points" ] = Polyline( lat1, lon1, lat2, lon1, lat2, lon2 ) }, [ "warnings" ] = new JsonArray() } ),
-				[ "status" ] = "OK" };
+			JsonObject leg = new JsonObject { [ "distance" ] = DistanceJson( total ), [ "steps" ] = steps };
+			return new JsonObject { [ "routes" ] = new JsonArray( new JsonObject { [ "legs" ] = new JsonArray( leg ) } ), [ "status" ] = "OK" };
 		}
 
 		JsonNode Geocode ( string address ) {
 			Offer o = Match( address );
 			if ( o == null ) return new JsonObject { [ "results" ] = new JsonArray(), [ "status" ] = "ZERO_RESULTS" };
-			return new JsonObject { [ "results" ] = new JsonArray( new JsonObject { [ "formatted_address" ] = o.Location,
-				[ "geometry" ] = new JsonObject { [ "location" ] = LatLng( o.Latitude, o.Longitude ), [ "location_type" ] = "ROOFTOP" } } ), [ "status" ] = "OK" };
+			return new JsonObject { [ "results" ] = new JsonArray( new JsonObject {
+				[ "geometry" ] = new JsonObject { [ "location" ] = LatLng( o.Latitude, o.Longitude ) } } ), [ "status" ] = "OK" };
 		}
 
 		Offer Match ( string text ) => string.IsNullOrWhiteSpace( text ) ? null : data.Offers.FirstOrDefault( o =>
 			( o.SiteName ?? "" ).Contains( text.Trim(), StringComparison.OrdinalIgnoreCase ) || ( o.Location ?? "" ).Contains( text.Trim(), StringComparison.OrdinalIgnoreCase ) );
 
-		// "lat,lon", else a place named as for the geocoder.
-		bool Place ( string text, out double lat, out double lon ) {
+		// "lat,lon", as the game sends its places.
+		static bool Place ( string text, out double lat, out double lon ) {
 			string[] parts = ( text ?? "" ).Split( ',' );
 			lat = lon = 0;
-			if ( parts.Length == 2 && Coord( parts[ 0 ] ) is double a && Coord( parts[ 1 ] ) is double b && Math.Abs( a ) <= 90 && Math.Abs( b ) <= 180 ) { lat = a; lon = b; return true; }
-			Offer o = Match( text );
-			if ( o != null ) { lat = o.Latitude; lon = o.Longitude; }
-			return o != null;
+			if ( parts.Length != 2 || !( Coord( parts[ 0 ] ) is double a && Coord( parts[ 1 ] ) is double b && Math.Abs( a ) <= 90 && Math.Abs( b ) <= 180 ) ) return false;
+			lat = a; lon = b;
+			return true;
 		}
 
 		static JsonObject LatLng ( double lat, double lng ) => new JsonObject { [ "lat" ] = lat, [ "lng" ] = lng };
-		static JsonObject DistanceJson ( int metres ) => new JsonObject { [ "text" ] = metres < 1000 ? metres + " m" : ( metres / 1000.0 ).ToString( "0.#", CultureInfo.InvariantCulture ) + " km", [ "value" ] = metres };
-		static JsonObject DurationJson ( int metres ) {
-			int seconds = ( int ) Math.Round( metres / 1.4 ), minutes = Math.Max( 1, ( int ) Math.Round( seconds / 60.0 ) );
-			return new JsonObject { [ "text" ] = minutes + ( minutes == 1 ? " min" : " mins" ), [ "value" ] = seconds };
-		}
-
-		// Google's encoded polyline format.
-		static string Polyline ( params double[] points ) {
-			StringBuilder text = new StringBuilder();
-			long[] previous = new long[ 2 ];
-			for ( int i = 0; i < points.Length; i++ ) {
-				long value = ( long ) Math.Round( points[ i ] * 1e5 ), delta = value - previous[ i % 2 ];
-				previous[ i % 2 ] = value;
-				delta = delta < 0 ? ~( delta << 1 ) : delta << 1;
-				for ( ; delta >= 0x20; delta >>= 5 ) text.Append( ( char ) ( ( 0x20 | ( delta & 0x1f ) ) + 63 ) );
-				text.Append( ( char ) ( delta + 63 ) );
-			}
-			return text.ToString();
-		}
-
+		static JsonObject DistanceJson ( int metres ) => new JsonObject { [ "value" ] = metres };
 		static double Distance ( double lat1, double lon1, double lat2, double lon2 ) {
 			double rad = Math.PI / 180, dLat = ( lat2 - lat1 ) * rad, dLon = ( lon2 - lon1 ) * rad;
 			double h = Math.Sin( dLat / 2 ) * Math.Sin( dLat / 2 ) + Math.Cos( lat1 * rad ) * Math.Cos( lat2 * rad ) * Math.Sin( dLon / 2 ) * Math.Sin( dLon / 2 );
