@@ -56,12 +56,12 @@ public static class Vault
 		RequestHelper.RequestNearbyItems(callback, lat, lon, rad, limit);
 	}
 
+	/// <summary>
+	/// Always asks the server, as scores and nicknames change between calls.
+	/// </summary>
 	public static void LoadLeaderboard(Action<string> callback, bool forceUpdate)
 	{
-		if (leaderboard != null && myRank != null && !forceUpdate)
-			callback(null);
-		else
-			RequestHelper.RequestLeaderboard(callback);
+		RequestHelper.RequestLeaderboard(callback);
 	}
 
 	public static void LoadEvents(Action<string> callback)

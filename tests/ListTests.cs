@@ -160,12 +160,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LeaderboardShowsPlayersAndOwnNicknameAndScore()
+		public void LeaderboardShowsPlayersAndOwnNicknameAndAScoreEarnedInTheSameRun()
 		{
-			using var game = Collected("101");
+			using var game = SignedIn();
 			game.Run("tap Leaderboard", "type Nickname Litterbug", "tap Create", "tap Next");
-			string screen = game.Screen();
-			Assert.Contains("text: Leaderboard | 1. | Maria | 120 | 2. | TomW | 85 | 3. | li@example.com | 40 | 4. | Litterbug | 3", screen);
+			Assert.Contains("4. | Litterbug | 0", game.Screen());
+			game.Run("tap Play", "wait 5", "tap Collect", "tap Next", "tap Back", "tap Leaderboard");
+			Assert.Contains("text: Leaderboard | 1. | Maria | 120 | 2. | TomW | 85 | 3. | li@example.com | 40 | 4. | Litterbug | 3", game.Screen());
 			var board = (LeaderboardScreenController)SceneController.LeaderboardScreen;
 			Assert.Equal(("Litterbug", "3"), (board.myNameLabel.text, board.myPointsLabel.text));
 		}

@@ -110,6 +110,7 @@ namespace Server
 				context.Response.StatusCode = status;
 				context.Response.ContentType = type;
 				context.Response.ContentLength64 = bytes.Length;
+				context.Response.KeepAlive = false;
 				context.Response.OutputStream.Write( bytes );
 				context.Response.Close();
 			} catch ( Exception ) { }
