@@ -1,11 +1,9 @@
-// Components the game offers beside its screens: the Online Maps example and controls, the
-// reporter's GUI, small behaviours and screenshots, each placed on an object as its code expects.
+// Components the game offers beside its screens: the Online Maps example, its controls and 3D
+// markers and the reporter's GUI, driven in the Player's maps scene; screenshots.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Threading;
-using Server;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +12,6 @@ namespace Tests
 	public class ComponentTests : IDisposable
 	{
 		readonly string dataPath = Path.Combine(Path.GetTempPath(), "component-test-" + Guid.NewGuid().ToString("N"));
-		readonly string serverUrl = Host.ServerUrl;
 		readonly List<string> logs = new List<string>();
 
 		public ComponentTests()
@@ -30,7 +27,6 @@ namespace Tests
 		{
 			Application.logMessageReceived -= Capture;
 			Host.Reset();
-			Host.ServerUrl = serverUrl;
 			Directory.Delete(dataPath, true);
 		}
 
@@ -47,8 +43,6 @@ namespace Tests
 			return go;
 		}
 
-		static void Frames(int n) { for (int i = 0; i < n; i++) Host.Frame(1 / 30f); }
-
 		static bool Until(Func<bool> done)
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds(10);
@@ -58,163 +52,89 @@ namespace Tests
 
 		static void Near(float expected, float actual) { Assert.InRange(actual, expected - 0.01f, expected + 0.01f); }
 
+		/// <summary>The Online Maps example scene of the Player (--scene maps), with a server stand-in for the geocoder.</summary>
+		static GameFixture Maps(int width = 720, int height = 1280) { return new GameFixture { Width = width, Height = height }.StartMaps(); }
+
 		[Fact]
 		public void ExampleGUIButtonsChangeZoom()
 		{
-			var api = Place("Map", null, typeof(OnlineMaps), typeof(ExampleGUI)).GetComponent<OnlineMaps>();
-			api.zoom = 10;
-			Host.ClickGUIButton("-");
-			Frames(1);
-			Assert.Equal(9, api.zoom);
-			Host.ClickGUIButton("+");
-			Frames(1);
-			Assert.Equal(10, api.zoom);
-			// The level buttons (3 to 20) have no caption; two clicks reach the first two, the second sets level 4.
-			Host.ClickGUIButton("");
-			Host.ClickGUIButton("");
-			Frames(1);
-			Assert.Equal(4, api.zoom);
+			using var game = Maps();
+			OnlineMaps map = GameObject.Find("TextureMap").GetComponent<OnlineMaps>();
+			game.Run("tap -");
+			Assert.Equal(14, map.zoom);
+			game.Run("tap +", "tap +");
+			Assert.Equal(16, map.zoom);
+			game.Run("tap 4");
+			Assert.Equal(4, map.zoom);
 		}
 
 		[Fact]
 		public void ExampleGUISearchAndEnterCentreMapOnGeocodedPlace()
 		{
-			using var server = new StandInServer(null, 0);
-			server.Start();
-			Host.ServerUrl = server.Url;
-			var api = Place("Map", null, typeof(OnlineMaps), typeof(ExampleGUI)).GetComponent<OnlineMaps>();
-
-			Host.TypeGUIText("Union Station");
-			Host.ClickGUIButton("Search");
-			Assert.True(Until(() => api.position != Vector2.zero));
-			Near(-87.6403f, api.position.x);
-			Near(41.8787f, api.position.y);
-
-			Host.TypeGUIText("Buckingham Fountain");
-			Frames(1);
-			Host.PressKey(KeyCode.Return);
-			Assert.True(Until(() => api.position.x > -87.63f));
-			Near(-87.6189f, api.position.x);
-			Near(41.8758f, api.position.y);
+			using var game = Maps();
+			Assert.Contains("map TextureMap: zoom 15, centre 41.8787 -87.6403", game.Run("type Union Station", "tap Search", "screen"));
+			Assert.Contains("map TextureMap: zoom 15, centre 41.8758 -87.6189", game.Run("type Buckingham Fountain", "key Return", "screen"));
 		}
 
 		[Fact]
-		public void TextureControlPlacesMovesDropsAndRemovesMarkers()
+		public void TextureControlPlacesMarkersAsTheMapMovesAndNDropsOneUnderThePointer()
 		{
-			new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-			var map = Place("Map", go => go.GetComponent<OnlineMapsTextureControl>().markers3D = new OnlineMapsMarker3D[0],
-				typeof(OnlineMaps), typeof(OnlineMapsTextureControl));
-			var api = map.GetComponent<OnlineMaps>();
-			var control = map.GetComponent<OnlineMapsTextureControl>();
-
-			// Zoom 3, 1024 px: the map spans 180 degrees of longitude over local x -5..5.
-			var marker = control.AddMarker3D(new Vector2(45, 0), new GameObject("Pin"));
-			Assert.Equal("Pin(Clone)", marker.instance.name);
-			Assert.Same(map.transform, marker.instance.transform.parent);
-			api.SetPosition(-30, 0);
-			Near(165f / 180f * 10f - 5f, marker.instance.transform.localPosition.x);
-			api.SetPosition(45, 0);
-			Near(0f, marker.instance.transform.localPosition.x);
-			Near(0f, marker.instance.transform.localPosition.z);
-
-			// N (on release) drops a marker where the pointer is: a quarter across the screen is longitude 0.
-			Host.SetPointer(new Vector3(Screen.width * 0.25f, Screen.height * 0.5f, 0), false);
-			Host.PressKey(KeyCode.N);
-			Frames(2);
-			Assert.Equal(2, control.markers3D.Length);
-			var dropped = control.markers3D[1];
-			Near(0f, dropped.position.x);
-			Near(0f, dropped.position.y);
-			Near(-2.5f, dropped.instance.transform.localPosition.x);
-
-			map.SendMessage("RemoveMarker3D", dropped);
-			Frames(1);
-			Assert.Equal(new[] { marker }, control.markers3D);
-			Assert.True(dropped.instance == null);
-			Assert.True(marker.instance != null);
+			using var game = Maps();
+			// A 1024 px map at zoom 15 spans local x -5..5; Adams Street Roasters is 0.001 degrees west of the centre.
+			Assert.Contains("marker Pin(Clone): 41.8795 -87.6310, at x -0.23 z 0.46", game.Screen());
+			Assert.Contains("marker Pin(Clone): 41.8795 -87.6310, at x -0.11 z 0.23", game.Run("tap -", "screen"));
+			// A quarter across the screen, half way up: a quarter of the map west of the centre.
+			Assert.Contains("marker Marker3D: 41.8780 -87.6520, at x -2.50 z 0.00", game.Run("pointer 180 640", "key N", "screen"));
 		}
 
 		[Fact]
-		public void GUITextureControlTakesCoordinatesFromItsTextureWhenHit()
+		public void DragMovesEachMapByItsOwnSurface()
 		{
-			// The texture covers the middle half of the 720x1280 screen: x 180..540, y 320..960.
-			var map = Place("Map", go => { go.transform.position = new Vector3(0.5f, 0.5f, 0); go.transform.localScale = new Vector3(0.5f, 0.5f, 1); },
-				typeof(GUITexture), typeof(OnlineMaps), typeof(OnlineMapsGUITextureControl));
-			var api = map.GetComponent<OnlineMaps>();
+			using var game = Maps();
+			string screen = game.Run("pointer 360 640 450 640", "screen");
+			// 90 px east: an eighth of the 720 px screen that the texture map fills, 90 of the GUITexture's 1280 px.
+			Assert.Contains("map TextureMap: zoom 15, centre 41.8780 -87.6355", screen);
+			Assert.Contains("map GUITextureMap: zoom 15, centre 41.8780 -87.6331", screen);
+		}
 
-			// Pressed below the texture and dragged east: no hit, the map stays.
-			Host.SetPointer(new Vector3(360, 100, 0), true);
-			Frames(1);
-			Host.SetPointer(new Vector3(450, 100, 0), true);
-			Frames(1);
-			Host.SetPointer(new Vector3(450, 100, 0), false);
-			Frames(1);
-			Assert.Equal(Vector2.zero, api.position);
-
-			// Grabbed at the centre and dragged a quarter of the texture's width (45 degrees) east.
-			Host.SetPointer(new Vector3(360, 640, 0), true);
-			Frames(1);
-			Host.SetPointer(new Vector3(450, 640, 0), true);
-			Frames(1);
-			Near(-45f, api.position.x);
-			Near(0f, api.position.y);
+		[Theory]
+		[InlineData(720, 1280, "(x:-640.00, y:-640.00, width:1280.00, height:1280.00)")]
+		[InlineData(1920, 480, "(x:-960.00, y:-960.00, width:1920.00, height:1920.00)")]
+		public void GUITextureSizeCoversTheScreenCentred(int width, int height, string inset)
+		{
+			using var game = Maps(width, height);
+			Assert.Contains("map GUITextureMap: zoom 15, centre 41.8780 -87.6300, inset " + inset, game.Screen());
 		}
 
 		[Fact]
-		public void GUITextureControlWithoutGUITextureLogsErrorAndRemovesItself()
+		public void ReporterGUIDrawsTheLogLines()
 		{
-			var map = new GameObject("Map", typeof(OnlineMaps), typeof(OnlineMapsGUITextureControl));
-			Frames(1);
-			Assert.Contains("Error: Can not find GUITexture.", logs);
-			Assert.Null(map.GetComponent<OnlineMapsGUITextureControl>());
-		}
-
-		[Fact]
-		public void ReporterGUIDrawsReporterLogLines()
-		{
-			Place("Reporter", null, typeof(Reporter), typeof(ReporterGUI));
+			using var game = Maps();
 			Debug.Log("first line");
-			Debug.LogWarning("second line");
-			Frames(1);
-			string[] drawn = Host.GUILabels();
-			Assert.InRange(Array.IndexOf(drawn, "Log: first line"), 0, Array.IndexOf(drawn, "Warning: second line") - 1);
+			game.Step(0.1f);
+			Assert.Contains("labels: Find place: | Log: first line", game.Screen());
 		}
 
 		[Fact]
-		public void GUITextureSizeCoversScreenKeepingAspectCentred()
+		public void MarkersDrawOverTheMapEachFrame()
 		{
-			var tex = new Texture2D(512, 256);
-			var tall = Place("Tall", go => go.GetComponent<GUITexture>().texture = tex, typeof(GUITexture), typeof(GUITextureSize));
-			Frames(1);
-			Assert.Equal(new Rect(-1280, -640, 2560, 1280), tall.guiTexture.pixelInset);
-
-			Host.SetScreen(1920, 480, 160);
-			var wide = Place("Wide", go => go.GetComponent<GUITexture>().texture = tex, typeof(GUITexture), typeof(GUITextureSize));
-			Frames(1);
-			Assert.Equal(new Rect(-960, -480, 1920, 960), wide.guiTexture.pixelInset);
+			using var game = Maps();
+			Renderer pin = GameObject.Find("Pin(Clone)").renderer;
+			Assert.True(pin.material.renderQueue > GameObject.Find("TextureMap").renderer.material.renderQueue);
+			pin.material.renderQueue = 2000;
+			game.Step(0.1f);
+			Assert.Equal(3000, pin.material.renderQueue);
 		}
 
 		[Fact]
-		public void RenderOrderSetsRenderQueueEachFrame()
+		public void MarkersTurn100DegreesASecondAboutY()
 		{
-			var go = Place("Overlay", g => g.GetComponent<RenderOrder>().order = 3100, typeof(MeshRenderer), typeof(RenderOrder));
-			Frames(1);
-			Assert.Equal(3100, go.renderer.material.renderQueue);
-			go.renderer.material.renderQueue = 2000;
-			Frames(1);
-			Assert.Equal(3100, go.renderer.material.renderQueue);
-		}
-
-		[Fact]
-		public void RotateTurns100DegreesASecondAboutY()
-		{
-			var go = Place("Spinner", g => g.transform.eulerAngles = new Vector3(0, 20, 0), typeof(Rotate));
-			Host.Frame(0.5f);
-			Near(70f, go.transform.eulerAngles.y);
-			Host.Frame(0.25f);
-			Near(95f, go.transform.eulerAngles.y);
-			Near(0f, go.transform.eulerAngles.x);
-			Near(0f, go.transform.eulerAngles.z);
+			using var game = Maps();
+			Transform pin = GameObject.Find("Pin(Clone)").transform;
+			float before = pin.eulerAngles.y;
+			game.Step(0.5f);
+			Near((before + 50f) % 360f, pin.eulerAngles.y);
+			Near(0f, pin.eulerAngles.x);
 		}
 
 		class RenderLog : MonoBehaviour

@@ -57,6 +57,16 @@ namespace Tests
 			return this;
 		}
 
+		/// <summary>Builds the Online Maps example scene instead (the Player's --scene maps) and runs its first frames.</summary>
+		public GameFixture StartMaps()
+		{
+			Host.SetScreen(Width, Height, 320);
+			SceneBuilder.BuildMaps();
+			Driver = new Driver(Output, realTime: false) { MapsScene = true };
+			Driver.Settle();
+			return this;
+		}
+
 		/// <summary>Signs a new player up by email on the login screen and waits for the main screen.</summary>
 		public GameFixture SignUp(string email = "new@example.com")
 		{

@@ -25,7 +25,13 @@ namespace Player
   pause | resume               the app goes to the background and back
   wait <seconds>               let time pass
   screen                       what the screen shows: text, buttons, fields, nav bar, tab bar
-  quit";
+  key <name>                   a key press (Return, N)
+  pointer <x> <y> [<x2> <y2>]  the pointer to screen pixel x y (from the bottom left), or a drag from there to x2 y2
+  quit
+in the maps scene (--scene maps):
+  tap <caption>                press a GUI button: -, +, Search, or a zoom level 3 to 20
+  type <text>                  type into the Find place field
+  screen                       the maps' zoom and centre, the 3D markers, the GUI labels drawn";
 		public const float FrameTime = 1f / 30f;
 
 		public readonly TextWriter Out;
@@ -34,6 +40,8 @@ namespace Player
 		public bool Quitting { get; private set; }
 		/// <summary>While the app is in the background the player runs no frames.</summary>
 		public bool Paused { get; private set; }
+		/// <summary>The Online Maps example scene (SceneBuilder.BuildMaps): tap, type and screen work on its IMGUI.</summary>
+		public bool MapsScene;
 		readonly Stopwatch clock = Stopwatch.StartNew();
 		double gameClock;
 
@@ -108,6 +116,14 @@ namespace Player
 				if (cmd != "wait" && cmd != "quit") WaitUntil(() => !Sliding, 5f); // as a user waits for a slide to end
 				switch (cmd) {
 				case "": break;
+				case "tap" when MapsScene:
+					// The zoom-level buttons have no caption: of n clicks on an empty caption, the last reaches level n + 2.
+					if (int.TryParse(arg, out int level) && level >= OnlineMaps.MinZoom && level <= OnlineMaps.MaxZoom)
+						for (int i = OnlineMaps.MinZoom; i <= level; i++) Host.ClickGUIButton("");
+					else Host.ClickGUIButton(arg);
+					Settle();
+					break;
+				case "type" when MapsScene: Host.TypeGUIText(arg); Settle(); break;
 				case "tap":
 					GameObject target = Find(arg);
 					if (target == null) o.WriteLine("nothing to tap: " + arg);
@@ -127,13 +143,27 @@ namespace Player
 				case "net": Host.SetNetwork(a[0] == "on"); Settle(); break;
 				case "pause": Host.Pause(Paused = true); break;
 				case "resume": Host.Pause(Paused = false); Settle(); break;
+				case "key": Host.PressKey(Enum.Parse<KeyCode>(arg, true)); Settle(); break;
+				case "pointer":
+					var from = new Vector3(F(a[0]), F(a[1]), 0);
+					Host.SetPointer(from, false);
+					if (a.Length >= 4) {
+						Host.SetPointer(from, true);
+						Frame();
+						from = new Vector3(F(a[2]), F(a[3]), 0);
+						Host.SetPointer(from, true);
+						Frame();
+						Host.SetPointer(from, false);
+					}
+					Settle();
+					break;
 				case "wait": Step(F(a[0])); break;
-				case "screen": o.Write(Describe()); break;
+				case "screen": o.Write(MapsScene ? DescribeMaps() : Describe()); break;
 				case "quit": Quitting = true; break;
 				case "help": o.WriteLine(Help); break;
 				default: o.WriteLine("unknown command: " + cmd + "\n" + Help); break;
 				}
-			} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
+			} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
 				o.WriteLine("bad arguments: " + line + "\n" + Help);
 			}
 			Out.Write(o.ToString());
@@ -261,6 +291,26 @@ namespace Player
 					o.WriteLine("map: zoom " + SceneController.GameScreen.mapContainer.zoom + ", " + marks.Count + " markers, " + marks.Count(t => t == ar.transparentOfferTex || t == ar.transparentCakeTex) + " ghost");
 				}
 			}
+			return o.ToString();
+		}
+
+		/// <summary>The maps scene: each map's zoom and centre (and its GUITexture's inset), each 3D marker, the IMGUI labels of the last frame.</summary>
+		public static string DescribeMaps()
+		{
+			var o = new StringWriter();
+			o.WriteLine("screen: maps");
+			foreach (OnlineMaps map in UnityEngine.Object.FindObjectsOfType<OnlineMaps>()) {
+				o.WriteLine("map " + map.name + ": zoom " + map.zoom + ", centre " + map.position.y.ToString("F4", CultureInfo.InvariantCulture) + " " + map.position.x.ToString("F4", CultureInfo.InvariantCulture)
+					+ (map.guiTexture != null ? ", inset " + map.guiTexture.pixelInset : ""));
+				foreach (OnlineMapsMarker3D m in map.GetComponent<OnlineMapsTextureControl>()?.markers3D ?? new OnlineMapsMarker3D[0]) {
+					Transform t = m.instance.transform;
+					o.WriteLine(string.Format(CultureInfo.InvariantCulture, "  marker {0}: {1:F4} {2:F4}, {3}, turned {4:F0}{5}", m.instance.name, m.position.y, m.position.x,
+						m.instance.activeSelf ? string.Format(CultureInfo.InvariantCulture, "at x {0:F2} z {1:F2}", t.localPosition.x, t.localPosition.z) : "off the map",
+						t.eulerAngles.y, m.instance.renderer != null ? ", render queue " + m.instance.renderer.material.renderQueue : ""));
+				}
+			}
+			string[] labels = Host.GUILabels();
+			if (labels.Length > 0) o.WriteLine("labels: " + string.Join(" | ", labels));
 			return o.ToString();
 		}
 

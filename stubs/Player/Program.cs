@@ -18,11 +18,12 @@ options:
   --data-path <dir>    Application.persistentDataPath: PlayerPrefs and photos (default ./PlayerData)
   --screen <w>x<h>     screen size in pixels (default 720x1280)
   --log <file>|-       where the engine's log goes (default player.log in the data path; - = stderr)
+  --scene game|maps    the game's scene, or the Online Maps example scene (default game)
 " + Driver.Help;
 
 		static int Main(string[] args)
 		{
-			string data = null, server = null, log = null;
+			string data = null, server = null, log = null, scene = "game";
 			int width = 720, height = 1280;
 			try {
 				for (int i = 0; i < args.Length; i++) {
@@ -32,6 +33,7 @@ options:
 					case "--server": server = value; break;
 					case "--data-path": Application.persistentDataPath = Path.GetFullPath(value); break;
 					case "--log": log = value; break;
+					case "--scene": scene = value == "game" || value == "maps" ? value : throw new ArgumentException("unknown scene " + value); break;
 					case "--screen":
 						string[] wh = value.Split('x');
 						width = int.Parse(wh[0]);
@@ -53,10 +55,10 @@ options:
 			local?.Start();
 			Host.ServerUrl = server ?? local.Url;
 			Host.SetScreen(width, height, 320);
-			SceneBuilder.Build();
-
-			var driver = new Driver(Console.Out, realTime: true);
-			driver.WaitUntil(() => SceneController.currentScreen != null, 10);
+			var driver = new Driver(Console.Out, realTime: true) { MapsScene = scene == "maps" };
+			if (driver.MapsScene) SceneBuilder.BuildMaps();
+			else SceneBuilder.Build();
+			driver.WaitUntil(() => driver.MapsScene || SceneController.currentScreen != null, 10);
 			driver.Settle();
 			var lines = new BlockingCollection<string>();
 			new Thread(() => {

@@ -98,6 +98,34 @@ namespace Player
 			return scene;
 		}
 
+		/// <summary>
+		/// The Online Maps example scene (the Player's --scene maps) instead of the game's: a map on a
+		/// plane seen by the main camera, with the example GUI and 3D markers at two offers, and a map
+		/// on a GUITexture sized to cover the screen (one control to a map); the reporter's log view.
+		/// </summary>
+		public static void BuildMaps()
+		{
+			roots.Clear();
+			prefabs = Obj("Prefabs", null);
+			Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+			var pin = Obj("Pin", prefabs, typeof(MeshRenderer), typeof(Rotate), typeof(RenderOrder));
+			var map = Obj("TextureMap", null, typeof(MeshRenderer), typeof(OnlineMaps), typeof(ExampleGUI), typeof(OnlineMapsTextureControl));
+			map.GetComponent<OnlineMapsTextureControl>().markers3D = new[] {
+				new OnlineMapsMarker3D { position = new Vector2(-87.6310f, 41.8795f), prefab = pin },
+				new OnlineMapsMarker3D { position = new Vector2(-87.6278f, 41.8820f), prefab = pin },
+			};
+			var guiMap = Obj("GUITextureMap", null, typeof(GUITexture), typeof(GUITextureSize), typeof(OnlineMaps), typeof(OnlineMapsGUITextureControl));
+			guiMap.transform.position = new Vector3(0.5f, 0.5f, 0);
+			guiMap.transform.localScale = Vector3.zero; // sized by its pixel inset alone
+			guiMap.guiTexture.texture = new Texture2D(1024, 1024);
+			foreach (var api in new[] { map.GetComponent<OnlineMaps>(), guiMap.GetComponent<OnlineMaps>() }) {
+				api.zoom = 15;
+				api.SetPosition(-87.630f, 41.878f);
+			}
+			Obj("Reporter", null, typeof(Reporter), typeof(ReporterGUI));
+			foreach (var go in roots) if (go != prefabs) go.SetActive(true);
+		}
+
 		// ---- building blocks
 
 		/// <summary>A new object; a root starts inactive and is activated at the end of Build.</summary>
