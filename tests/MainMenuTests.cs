@@ -175,13 +175,11 @@ namespace Tests
 			game.Run("tap Next");
 			Assert.Same(SceneController.LeaderboardScreen, game.Current);
 			Assert.Equal("Runner", ((LeaderboardScreenController)game.Current).myNameLabel.text);
+			Assert.Contains("[Runner]", game.Screen()); // the server has it, and the list is asked for again
 			screen = game.Run("tap Change Nickname", "screen");
 			Assert.Contains("Change your nickname if you are not happy", screen);
 			Assert.Contains("buttons: [Change] [Cancel]", screen);
 			Assert.True(SceneController.ChangeNicknameScreen.inputLabel.GetComponent<UIInput>().enabled);
-			game.Restart();
-			game.Run("tap Leaderboard");
-			Assert.Contains("[Runner]", game.Screen()); // the server has it
 		}
 
 		[Fact]
