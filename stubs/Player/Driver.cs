@@ -300,13 +300,14 @@ in the maps scene (--scene maps):
 			var o = new StringWriter();
 			o.WriteLine("screen: maps");
 			foreach (OnlineMaps map in UnityEngine.Object.FindObjectsOfType<OnlineMaps>()) {
-				o.WriteLine("map " + map.name + ": zoom " + map.zoom + ", centre " + map.position.y.ToString("F4", CultureInfo.InvariantCulture) + " " + map.position.x.ToString("F4", CultureInfo.InvariantCulture)
+				o.WriteLine(FormattableString.Invariant($"map {map.name}: zoom {map.zoom}, centre {map.position.y:F4} {map.position.x:F4}")
 					+ (map.guiTexture != null ? ", inset " + map.guiTexture.pixelInset : ""));
 				foreach (OnlineMapsMarker3D m in map.GetComponent<OnlineMapsTextureControl>()?.markers3D ?? new OnlineMapsMarker3D[0]) {
-					Transform t = m.instance.transform;
-					o.WriteLine(string.Format(CultureInfo.InvariantCulture, "  marker {0}: {1:F4} {2:F4}, {3}, turned {4:F0}{5}", m.instance.name, m.position.y, m.position.x,
-						m.instance.activeSelf ? string.Format(CultureInfo.InvariantCulture, "at x {0:F2} z {1:F2}", t.localPosition.x, t.localPosition.z) : "off the map",
-						t.eulerAngles.y, m.instance.renderer != null ? ", render queue " + m.instance.renderer.material.renderQueue : ""));
+					Vector3 p = m.instance.transform.localPosition;
+					string place = m.instance.activeSelf ? FormattableString.Invariant($"at x {p.x:F2} z {p.z:F2}") : "off the map";
+					Renderer r = m.instance.renderer;
+					o.WriteLine(FormattableString.Invariant($"  marker {m.instance.name}: {m.position.y:F4} {m.position.x:F4}, {place}, turned {m.instance.transform.eulerAngles.y:F0}")
+						+ (r != null ? ", render queue " + r.material.renderQueue : ""));
 				}
 			}
 			string[] labels = Host.GUILabels();
