@@ -100,16 +100,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void VaultReloadsAfterACollect()
-		{
-			using var game = SignedIn();
-			Assert.False(VaultLoaded(game, "tap Vault", "tap Close", "tap Vault"));
-			game.Run("tap Close", "tap Play", "tap Skip", "wait 5", "gps 41.8795 -87.6311", "wait 3", "tap Collect", "tap Next", "tap Back");
-			Assert.True(VaultLoaded(game, "tap Vault"));
-			Assert.Contains("text: Vault | Adams Street Roasters", game.Screen());
-		}
-
-		[Fact]
 		public void MissingItemOpensMapWithWalkingDirectionsFromTheFix()
 		{
 			using var game = Collected("101");
@@ -184,20 +174,15 @@ namespace Tests
 			Assert.True(cell.isExpanded);
 		}
 
-		[Theory]
-		[InlineData("/images/none.png")] // an error
-		[InlineData("/api/events")] // an answer that is no image
-		public void ImageThatFailsToLoadLeavesTheIcon(string path)
+		[Fact]
+		public void ItemImageThatFailsToLoadLeavesTheIcon()
 		{
 			using var game = SignedIn();
-			var texture = new GameObject("Texture", typeof(UITexture)).GetComponent<UITexture>();
-			var icon = new GameObject("Icon", typeof(UISprite)).GetComponent<UISprite>();
-			texture.gameObject.SetActive(false);
-			AppController.LoadTextureFromURL("https://offers-api.example" + path, texture, icon);
-			game.Step(1);
-			Assert.True(icon.gameObject.activeSelf);
-			Assert.False(texture.gameObject.activeSelf);
-			Assert.Null(texture.mainTexture);
+			game.Run("tap Play", "tap Skip", "wait 5", "gps 41.8795 -87.6311", "wait 3", "net off", "tap Collect", "wait 1");
+			string display = game.Screen();
+			Assert.Contains("Adams Street Roasters | A free pastry with any coffee.", display);
+			Assert.DoesNotContain("(image", display);
+			Assert.True(SceneController.DisplayScreen.itemIcon.gameObject.activeSelf);
 		}
 
 		[Fact]

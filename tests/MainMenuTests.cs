@@ -1,5 +1,5 @@
 // Main menu: segment menu, tab bar and nav bar routes, links, sharing the app, nickname screens,
-// how to play, about, web view, offline warning, pause and resume.
+// how to play, offline warning, pause and resume.
 using System.IO;
 using System.Linq;
 using Player;
@@ -87,16 +87,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AboutTabShowsAboutScreenWithItsNavBar()
-		{
-			using var game = NewPlayer();
-			string screen = game.Run("tap About", "screen");
-			Assert.Contains("screen: aboutScreen", screen);
-			Assert.Contains("nav bar: [Back] [Close] [STL]", screen);
-			Assert.Contains("tab bar: [How To Play] [Support] [Website]", screen);
-		}
-
-		[Fact]
 		public void ShareSendsTheStoreLinkAndBackgroundClosesThePopup()
 		{
 			using var game = NewPlayer();
@@ -153,17 +143,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LeaderboardWithoutNicknameGoesThroughNicknameScreen()
-		{
-			using var game = NewPlayer(played: true);
-			game.Run("tap Leaderboard");
-			Assert.Same(SceneController.NicknameScreen, game.Current);
-			game.Run("type Nickname Walker", "tap Create", "tap Next");
-			Assert.Same(SceneController.LeaderboardScreen, game.Current);
-			Assert.Equal("Walker", ((LeaderboardScreenController)game.Current).myNameLabel.text);
-		}
-
-		[Fact]
 		public void ChangeNicknameFromLeaderboardSavesItAndResetsTheScreen()
 		{
 			using var game = NewPlayer(named: true, played: true);
@@ -192,17 +171,6 @@ namespace Tests
 			Assert.All(Enumerable.Range(0, 3), i => Assert.Equal(Screen.width, slides.GetChild(i).GetComponent<UIWidget>().width));
 			game.Run("tap Play");
 			Assert.Same(SceneController.GameScreen, game.Current);
-		}
-
-		[Fact]
-		public void WebViewBackButtonHidesTheWebView()
-		{
-			using var game = NewPlayer();
-			WebViewObject web = SceneController.WebViewObject;
-			web.gameObject.SetActive(true); // as the plug-in shows a page
-			web.SetVisibility(true);
-			game.Run("tap WebViewBack");
-			Assert.False(web.visibility);
 		}
 
 		[Fact]

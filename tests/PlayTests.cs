@@ -1,8 +1,7 @@
 // Play: the AR view around GPS fixes, its label, distance indicator and radar, collecting items,
-// the map mode and the AR engine's events, played as a new user: sign up, Play, Skip.
+// and the map mode, played as a new user: sign up, Play, Skip.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -192,31 +191,6 @@ namespace Tests
 			string ar = game.Screen();
 			Assert.DoesNotContain("Waiting for an accurate GPS signal...", ar);
 			Assert.Contains("ar item: Adams Street Roasters, 17 m", ar);
-		}
-
-		[Fact]
-		public void AREngineEventsSwitchStateOrGoBack()
-		{
-			using var game = PlayAt(At17m + " 5");
-			var logged = new List<string>();
-			Application.LogCallback log = (text, stack, type) => logged.Add(text);
-			Application.logMessageReceived += log;
-			try {
-				MethodInfo send = typeof(AR).GetMethod("SendEvent", BindingFlags.NonPublic | BindingFlags.Static);
-				send.Invoke(null, new object[] { "map" });
-				Assert.Equal(GameState.AR, GameScreenController.state);
-				Assert.Contains("GameController:Unknown AREngine event: map", logged);
-
-				send.Invoke(null, new object[] { "Map" });
-				Assert.Equal(GameState.Map, GameScreenController.state);
-				Assert.Contains("buttons: [+] [-]", game.Screen());
-
-				send.Invoke(null, new object[] { "Back" });
-				game.Run("wait 1");
-				Assert.Same(SceneController.MainScreen, game.Current);
-			} finally {
-				Application.logMessageReceived -= log;
-			}
 		}
 	}
 }

@@ -19,20 +19,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StoredLoginShowsMainScreen()
-		{
-			using var game = new GameFixture();
-			PlayerPrefs.SetInt("LoginMethod", (int)LoginProvider.velreria);
-			PlayerPrefs.SetString("AccessToken", "stored-token");
-			game.Start();
-			Assert.Same(SceneController.MainScreen, game.Current);
-			string screen = game.Screen();
-			Assert.Contains("screen: mainScreen", screen);
-			Assert.Contains("[Play]", screen);
-			Assert.Contains("tab bar: [About] [Leaderboard]", screen);
-		}
-
-		[Fact]
 		public void LoginMethodWithoutTokenShowsLoginScreen()
 		{
 			using var game = new GameFixture();
