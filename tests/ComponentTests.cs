@@ -171,7 +171,6 @@ namespace Tests
 		public void ScreenshotSavesPngToCacheAndHandsItsBytesToGallery()
 		{
 			var tex = new Texture2D(4, 2);
-			tex.SetPixel(1, 1, Color.red);
 			byte[] png = tex.EncodeToPNG();
 
 			string path = Screenshot.SaveTextureToStorage(tex);

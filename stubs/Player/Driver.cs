@@ -188,7 +188,6 @@ in the maps scene (--scene maps):
 		static UIRoot Root { get { return UIRoot.list.FirstOrDefault(r => r != null); } }
 		static GameObject Popup { get { return UnityEngine.Object.FindObjectOfType<SceneController>()?.popup; } }
 		static bool PopupShown { get { return Popup is GameObject popup && popup.activeInHierarchy; } }
-		static bool WebViewShown { get { return SceneController.WebViewObject.gameObject.activeInHierarchy && SceneController.WebViewObject.visibility; } }
 
 		/// <summary>What a tap can reach, topmost first: the popup covers everything else while open.</summary>
 		static List<GameObject> Scopes()
@@ -196,7 +195,6 @@ in the maps scene (--scene maps):
 			var scopes = new List<GameObject>();
 			if (Root == null || SceneController.NavBar == null) return scopes;
 			if (PopupShown) return new List<GameObject> { Popup };
-			if (WebViewShown) scopes.Add(SceneController.WebViewObject.gameObject);
 			if (SceneController.currentScreen != null) scopes.Add(SceneController.currentScreen.gameObject);
 			scopes.Add(SceneController.NavBar.gameObject);
 			scopes.Add(SceneController.TabBar.gameObject);
@@ -281,7 +279,6 @@ in the maps scene (--scene maps):
 			string tabBar = Buttons(SceneController.TabBar.gameObject);
 			if (tabBar.Length > 0) o.WriteLine("tab bar: " + tabBar);
 			if (PopupShown) o.WriteLine("popup: " + Buttons(Popup));
-			if (WebViewShown) o.WriteLine("web view: " + Buttons(SceneController.WebViewObject.gameObject));
 			if (AR.arCamera != null && AR.arCamera.cameraPreviewObj.activeInHierarchy) o.WriteLine("camera: preview on");
 			if (screen == SceneController.GameScreen) {
 				foreach (ARItem item in UnityEngine.Object.FindObjectsOfType<ARItem>())

@@ -128,16 +128,13 @@ namespace Server
 				if ( FindUser( email ) == null ) throw new Fail( 404, "no account for " + email );
 				return new JsonObject { [ "message" ] = "password reset mail sent to " + email };
 			case "/api/events":
-				string date = query[ "date" ];
-				return new JsonArray( data.Events.Where( e => string.IsNullOrEmpty( date ) || ( e.StartDate ?? "" ).StartsWith( date ) )
-					.Take( Int( query[ "limit" ], 50 ) ).Select( e => JsonSerializer.SerializeToNode( e, json ) ).ToArray() );
+				return new JsonArray( data.Events.Take( Int( query[ "limit" ], 50 ) ).Select( e => JsonSerializer.SerializeToNode( e, json ) ).ToArray() );
 			case "/maps/api/directions/json": return Directions( query[ "origin" ], query[ "destination" ] );
 			case "/maps/api/geocode/json": return Geocode( query[ "address" ] );
 			case "/maps/api/staticmap":
 				string[] size = ( query[ "size" ] ?? "640x640" ).Split( 'x' );
-				int scale = Math.Clamp( Int( query[ "scale" ], 1 ), 1, 4 );
 				if ( size.Length != 2 ) throw new Fail( 400, "size must be WIDTHxHEIGHT" );
-				return Png( Math.Clamp( Int( size[ 0 ], 0 ) * scale, 1, 2048 ), Math.Clamp( Int( size[ 1 ], 0 ) * scale, 1, 2048 ) );
+				return Png( Math.Clamp( Int( size[ 0 ], 0 ), 1, 2048 ), Math.Clamp( Int( size[ 1 ], 0 ), 1, 2048 ) );
 			}
 			if ( path.StartsWith( "/api/offer/" ) ) return OfferJson( FindOffer( path.Substring( "/api/offer/".Length ) ), user );
 			if ( !new[] { "/api/addname", "/api/points", "/api/claim", "/api/shared", "/api/redeem", "/api/offers", "/api/leaderboard" }.Contains( path ) )

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: textures. Sizes are real (read from PNG/JPEG headers) and
-// EncodeToPNG writes a real PNG; there is no renderer, so pixels are kept only as SetPixel leaves them.
+// EncodeToPNG writes a real PNG; there is no renderer, so its pixels are blank.
 using System.IO;
 using System.IO.Compression;
 
@@ -16,7 +16,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color32[] pixels;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
@@ -27,7 +26,6 @@ namespace UnityEngine
 		// Reads the size from PNG or JPEG data; anything else leaves the 8x8 "missing image" texture.
 		public bool LoadImage(byte[] data)
 		{
-			pixels = null;
 			if (TryReadSize(data, out int w, out int h)) { width = w; height = h; format = TextureFormat.ARGB32; return true; }
 			width = height = 8;
 			return false;
@@ -64,8 +62,6 @@ namespace UnityEngine
 		public void Apply() { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels()[y * width + x] = c; }
-		Color32[] Pixels() { return pixels ??= new Color32[width * height]; }
 
 		public byte[] EncodeToPNG()
 		{
@@ -75,18 +71,7 @@ namespace UnityEngine
 			using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
 			{
 				var row = new byte[1 + width * bpp];
-				for (int y = height - 1; y >= 0; y--) // PNG rows go top-down; texture rows bottom-up
-				{
-					if (pixels != null)
-						for (int x = 0; x < width; x++)
-						{
-							Color32 c = pixels[y * width + x];
-							int o = 1 + x * bpp;
-							row[o] = c.r; row[o + 1] = c.g; row[o + 2] = c.b;
-							if (alpha) row[o + 3] = c.a;
-						}
-					z.Write(row, 0, row.Length);
-				}
+				for (int y = 0; y < height; y++) z.Write(row, 0, row.Length);
 			}
 			var png = new MemoryStream();
 			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });

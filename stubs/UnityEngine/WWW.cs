@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
@@ -47,11 +46,6 @@ namespace UnityEngine
 		{
 			try
 			{
-				if (target.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-				{
-					data = File.ReadAllBytes(new Uri(target).LocalPath);
-					return;
-				}
 				if (!online) { err = "Cannot resolve destination host"; return; }
 				var req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target);
 				if (postData != null)

@@ -21,22 +21,8 @@ public enum GoogleMapColor
 
 public class GoogleMap : MonoBehaviour
 {
-	public enum MapType
-	{
-		RoadMap,
-		Satellite,
-		Terrain,
-		Hybrid
-	}
-
 	public bool loadOnStart = true;
-	/// <summary>True lets the service frame the markers and paths; false uses centerLocation and zoom.</summary>
-	public bool autoLocateCenter = true;
-	public GoogleMapLocation centerLocation = new GoogleMapLocation();
-	public int zoom = 13;
-	public MapType mapType;
 	public int size = 512;
-	public bool doubleResolution;
 	public GoogleMapMarker[] markers = new GoogleMapMarker[0];
 	public GoogleMapPath[] paths = new GoogleMapPath[0];
 
@@ -50,8 +36,6 @@ public class GoogleMap : MonoBehaviour
 
 	public void Refresh()
 	{
-		if (autoLocateCenter && markers.Length == 0 && paths.Length == 0)
-			Debug.LogError("Auto Center will only work if paths or markers are used.");
 		url = BuildUrl();
 		// The request runs on this object, so it stops when the object is switched off.
 		if (gameObject.activeInHierarchy) StartCoroutine(Load(url));
@@ -60,8 +44,8 @@ public class GoogleMap : MonoBehaviour
 	string BuildUrl()
 	{
 		var qs = new StringBuilder("https://maps.googleapis.com/maps/api/staticmap?");
-		if (!autoLocateCenter) qs.Append("center=").Append(Place(centerLocation)).Append("&zoom=").Append(zoom).Append('&');
-		qs.AppendFormat("size={0}x{0}&scale={1}&maptype={2}&sensor=false", size, doubleResolution ? 2 : 1, mapType.ToString().ToLower());
+		// The service frames the markers and paths.
+		qs.AppendFormat("size={0}x{0}&sensor=false", size);
 		foreach (var m in markers)
 		{
 			qs.AppendFormat("&markers=size:{0}%7Ccolor:{1}", m.size.ToString().ToLower(), m.color);

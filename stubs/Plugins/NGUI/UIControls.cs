@@ -101,8 +101,6 @@ public class UIPanel : UIRect
 {
 	/// <summary>Clipping rectangle: x, y = centre, z, w = width, height.</summary>
 	public Vector4 baseClipRegion;
-	/// <summary>How far the content is scrolled.</summary>
-	public Vector2 clipOffset;
 
 	/// <summary>Size of the clip region, the screen when the panel does not clip.</summary>
 	public float width { get { return baseClipRegion.z > 0f ? baseClipRegion.z : Screen.width; } }
@@ -111,11 +109,9 @@ public class UIPanel : UIRect
 
 public class UIScrollView : MonoBehaviour
 {
-	/// <summary>Scrolls back to the start: the content at the panel's origin, no clip offset.</summary>
+	/// <summary>Scrolls back to the start: the content at the panel's origin.</summary>
 	public void ResetPosition()
 	{
-		UIPanel panel = GetComponent<UIPanel>();
-		if (panel != null) panel.clipOffset = Vector2.zero;
 		transform.localPosition = Vector3.zero;
 	}
 }

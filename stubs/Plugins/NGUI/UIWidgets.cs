@@ -79,7 +79,7 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Overflow { ShrinkContent, ClampContent, ResizeHeight }
 
 	string mText = "";
 	int mFontSize = 16;
@@ -95,14 +95,14 @@ public class UILabel : UIWidget
 	public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = Math.Max(value, 0); MarkAsChanged(); } }
 
 	/// <summary>
-	/// Size of the printed text: lines wrap at the label width (except ResizeFreely) and are cut
+	/// Size of the printed text: lines wrap at the label width and are cut
 	/// by maxLineCount, and by the label height when the content is clamped or shrunk.
 	/// </summary>
 	public Vector2 printedSize {
 		get {
 			if (mText.Length == 0) return Vector2.zero;
 			float charWidth = mFontSize * 0.5f + spacingX;
-			bool wrap = mOverflow != Overflow.ResizeFreely && charWidth > 0f;
+			bool wrap = charWidth > 0f;
 			int perLine = wrap ? Math.Max(1, (int)(mWidth / charWidth)) : int.MaxValue;
 			int lines = 0, longest = 0;
 			foreach (string line in mText.Split('\n')) {
@@ -116,13 +116,10 @@ public class UILabel : UIWidget
 		}
 	}
 
-	/// <summary>ResizeHeight fits the height to the text; ResizeFreely fits both sides.</summary>
+	/// <summary>ResizeHeight fits the height to the text.</summary>
 	public override void MarkAsChanged()
 	{
-		if (mOverflow != Overflow.ResizeHeight && mOverflow != Overflow.ResizeFreely) return;
-		Vector2 size = printedSize;
-		mHeight = Math.Max(Mathf.CeilToInt(size.y), 2);
-		if (mOverflow == Overflow.ResizeFreely) mWidth = Math.Max(Mathf.CeilToInt(size.x), 2);
+		if (mOverflow == Overflow.ResizeHeight) mHeight = Math.Max(Mathf.CeilToInt(printedSize.y), 2);
 	}
 
 	public void CalculateBounds() { MarkAsChanged(); }
