@@ -1,4 +1,4 @@
-// Lists: vault, missing with walking directions, redeemed, leaderboard, events; item and event
+// Lists: vault, missing with walking directions, redeemed, leaderboard, events and their
 // images; the server calls no screen makes yet (events feed, points, item details).
 using System.Collections.Generic;
 using System.IO;
@@ -172,17 +172,6 @@ namespace Tests
 			Assert.False(cell.icon.gameObject.activeSelf);
 			game.Run("tap Lakefront Run");
 			Assert.True(cell.isExpanded);
-		}
-
-		[Fact]
-		public void ItemImageThatFailsToLoadLeavesTheIcon()
-		{
-			using var game = SignedIn();
-			game.Run("tap Play", "tap Skip", "wait 5", "gps 41.8795 -87.6311", "wait 3", "net off", "tap Collect", "wait 1");
-			string display = game.Screen();
-			Assert.Contains("Adams Street Roasters | A free pastry with any coffee.", display);
-			Assert.DoesNotContain("(image", display);
-			Assert.True(SceneController.DisplayScreen.itemIcon.gameObject.activeSelf);
 		}
 
 		[Fact]

@@ -133,6 +133,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ItemImageThatFailsToLoadLeavesTheIcon()
+		{
+			using var game = PlayAt(At17m + " 5");
+			string display = game.Run("net off", "tap Collect", "wait 1", "screen");
+			Assert.Contains("Adams Street Roasters | A free pastry with any coffee.", display);
+			Assert.DoesNotContain("(image", display);
+			Assert.True(SceneController.DisplayScreen.itemIcon.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void CollectedItemDoesNotComeBackInAR()
 		{
 			using var game = PlayAt(At17m + " 5");
