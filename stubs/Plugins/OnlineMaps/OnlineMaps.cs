@@ -65,10 +65,9 @@ public class OnlineMaps : MonoBehaviour
 	{
 		double world = 256 * Math.Pow(2, _zoom);
 		double x = (_position.x + 180.0) / 360.0 * world + sign * width / 2.0;
-		double sin = Math.Sin(_position.y * Math.PI / 180.0);
-		double y = (0.5 - Math.Log((1 + sin) / (1 - sin)) / (4 * Math.PI)) * world + sign * height / 2.0;
+		double y = (0.5 - OnlineMapsUtils.MercatorY(_position.y) / (2 * Math.PI)) * world + sign * height / 2.0;
 		double lng = x / world * 360.0 - 180.0;
-		double lat = Math.Atan(Math.Sinh(Math.PI * (1 - 2 * y / world))) * 180.0 / Math.PI;
+		double lat = OnlineMapsUtils.Latitude(Math.PI * (1 - 2 * y / world));
 		return new Vector2((float)lng, (float)lat);
 	}
 

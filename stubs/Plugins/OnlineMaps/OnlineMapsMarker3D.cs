@@ -1,5 +1,6 @@
 // Stand-in for Online Maps' 3D marker: a scene object (its prefab's clone, or an empty object) on the
-// map object, placed where its coordinates fall between the map's corners and hidden outside them.
+// map object, placed where its coordinates fall between the map's corners (latitude by Mercator y) and
+// hidden outside them.
 // The map spans local x -5..5 (west to east) and z 5..-5 (north to south), as a 10x10 plane does.
 using UnityEngine;
 
@@ -28,7 +29,8 @@ public class OnlineMapsMarker3D
 	{
 		if (instance == null) return;
 		float rx = (position.x - topLeft.x) / (bottomRight.x - topLeft.x);
-		float ry = (topLeft.y - position.y) / (topLeft.y - bottomRight.y);
+		double top = OnlineMapsUtils.MercatorY(topLeft.y);
+		float ry = (float)((top - OnlineMapsUtils.MercatorY(position.y)) / (top - OnlineMapsUtils.MercatorY(bottomRight.y)));
 		bool visible = rx >= 0 && rx <= 1 && ry >= 0 && ry <= 1;
 		if (instance.activeSelf != visible) instance.SetActive(visible);
 		float y = instance.transform.localPosition.y;

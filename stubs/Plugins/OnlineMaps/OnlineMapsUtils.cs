@@ -1,5 +1,6 @@
-// Stand-in for Online Maps' utilities: screen position to map coordinates, by linear interpolation
-// between the map's top-left and bottom-right corners over the control's screen rect.
+// Stand-in for Online Maps' utilities: screen position to map coordinates between the map's top-left
+// and bottom-right corners over the control's screen rect (longitude linear, latitude by Mercator y).
+using System;
 using UnityEngine;
 
 public static class OnlineMapsUtils
@@ -31,6 +32,19 @@ public static class OnlineMapsUtils
 		Vector2 tl = api.topLeftPosition, br = api.bottomRightPosition;
 		float rx = rect.width > 0 ? (position.x - rect.x) / rect.width : 0.5f;
 		float ry = rect.height > 0 ? (position.y - rect.y) / rect.height : 0.5f;
-		return new Vector2(Mathf.Lerp(tl.x, br.x, rx), Mathf.Lerp(br.y, tl.y, ry));
+		double bottom = MercatorY(br.y);
+		return new Vector2(Mathf.Lerp(tl.x, br.x, rx), (float)Latitude(bottom + (MercatorY(tl.y) - bottom) * Mathf.Clamp01(ry)));
+	}
+
+	/// <summary>Web Mercator y of a latitude: 0 at the equator, growing to the north.</summary>
+	public static double MercatorY(double lat)
+	{
+		double sin = Math.Sin(lat * Math.PI / 180.0);
+		return Math.Log((1 + sin) / (1 - sin)) / 2;
+	}
+
+	public static double Latitude(double mercatorY)
+	{
+		return Math.Atan(Math.Sinh(mercatorY)) * 180.0 / Math.PI;
 	}
 }
