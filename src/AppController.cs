@@ -178,7 +178,7 @@ public class AppController : MonoBehaviour {
 	}
 	
 	public static void OnLoggedIn(bool automatically = false) {	
-		Debug.Log("App is logged in with token: " + PlayerPrefs.GetString("AccessToken") + "\nmethod: " + (LoginProvider)PlayerPrefs.GetInt("LoginMethod"));									
+		Debug.Log("App is logged in\nmethod: " + (LoginProvider)PlayerPrefs.GetInt("LoginMethod"));									
 		SceneController.ShowScreen(SceneController.MainScreen, automatically? Transition.None : Transition.Default);
 		
 		Controller.StartCoroutine(LoadInitialData());
@@ -322,11 +322,11 @@ public class AppController : MonoBehaviour {
 				break;
 			
 			case ShareButton.Mail :
-                // With no photo, falls back to a mailto link with the text in the body.
+                // With no photo, falls back to a mailto link with the text, escaped as data, in the body.
                 if (string.IsNullOrEmpty(item.CapturedPhotoPath))
                 {
-					string emailURL = "mailto:?subject=Leave It Better CC&body=" + text;
-                	Application.OpenURL(System.Uri.EscapeUriString(emailURL));
+					string emailURL = "mailto:?subject=Leave It Better CC&body=";
+                	Application.OpenURL(System.Uri.EscapeUriString(emailURL) + System.Uri.EscapeDataString(text));
                 }
                 else
                 {

@@ -57,8 +57,9 @@ public class LoginController
 
 	public static void LoginWithFB()
 	{
-        // The handler removes itself on the first success; a failed login leaves it attached, so
-        // repeated attempts can add it more than once.
+        // The handler removes itself on the first success; removing it before adding keeps it
+        // attached once when an earlier attempt failed.
+        FacebookManager.preLoginSucceededEvent -= OnFBLogin;
         FacebookManager.preLoginSucceededEvent += OnFBLogin;
 		
         if (!FacebookCombo.isSessionValid())
@@ -128,7 +129,11 @@ public class LoginController
 
 	public static void LoginWithTwitter()
 	{
+		// Removing before adding keeps each handler attached once when an earlier attempt was
+		// cancelled or failed.
+		TwitterUni.instance.OnOauthCallBack -= OnTwitterOauthCallback;
 		TwitterUni.instance.OnOauthCallBack += OnTwitterOauthCallback;
+		TwitterManager.loginSucceededEvent -= OnTwitterLogin;
 		TwitterManager.loginSucceededEvent += OnTwitterLogin;
 		TwitterUni.instance.Authorize();
 	}
@@ -137,6 +142,14 @@ public class LoginController
 	{
 
 		Debug.Log ("OATC "+success+"  "+type+"\n" + TwitterUni.instance.OAuth.OpenID + "\nuid: "+TwitterUni.instance.uid+"  ");
+
+		// A cancelled or failed authorization brings no token, so no login is sent.
+		if (!success)
+		{
+			TwitterUni.instance.OnOauthCallBack -= OnTwitterOauthCallback;
+			TwitterManager.loginSucceededEvent -= OnTwitterLogin;
+			return;
+		}
 
 		// The provider user ID is taken as the part of the OAuth token before its first '-'.
 		string userID = TwitterUni.instance.OAuth.OAuthToken.Split(new char[]{ '-' })[0];
@@ -152,8 +165,8 @@ public class LoginController
 		
 		RequestHelper.RequestLogin(OnConnectedToTwitter, LoginProvider.twitter, userData);
 
-		// Handlers are removed right after the server request is sent, so they fire once per
-		// LoginWithTwitter call.
+		// Handlers are removed right after the server request is sent, or above when no token
+		// came, so they fire once per LoginWithTwitter call.
 		TwitterUni.instance.OnOauthCallBack -= OnTwitterOauthCallback;
 		TwitterManager.loginSucceededEvent -= OnTwitterLogin;
 	}

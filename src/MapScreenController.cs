@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Shows a static map and step list of walking directions from the device's last known location to
@@ -62,9 +63,9 @@ public class MapScreenController : STL250ScreenController {
         mapTexture.markers[0].locations = new GoogleMapLocation[] { new GoogleMapLocation { latitude = userLat, longitude = userLon } };
         mapTexture.Refresh();
 
-        // Coordinates go as "lat,lon" strings built by concatenation, e.g. "51.5,-0.12".
-        List<DirectionSteps> directions = GMapUtil.GetDirections(string.Empty + userLat + "," 
-            + userLon, string.Empty + currentItem.Lat + "," + currentItem.Lon);
+        // Coordinates go as "lat,lon" strings with a decimal point in any locale, e.g. "51.5,-0.12".
+        List<DirectionSteps> directions = GMapUtil.GetDirections(string.Format(CultureInfo.InvariantCulture, "{0},{1}", userLat,
+            userLon), string.Format(CultureInfo.InvariantCulture, "{0},{1}", currentItem.Lat, currentItem.Lon));
 
         if (directions != null && directions.Count > 0)
         {
@@ -129,7 +130,7 @@ public class MapScreenController : STL250ScreenController {
         float userLat = Input.location.lastData.latitude;
         float userLon = Input.location.lastData.longitude;
         // Directions are fetched a second time here, separately from ShowMapDirections.
-        List<DirectionSteps> directions = GMapUtil.GetDirections(string.Empty + userLat + "," + userLon, string.Empty + currentItem.Lat + "," + currentItem.Lon);
+        List<DirectionSteps> directions = GMapUtil.GetDirections(string.Format(CultureInfo.InvariantCulture, "{0},{1}", userLat, userLon), string.Format(CultureInfo.InvariantCulture, "{0},{1}", currentItem.Lat, currentItem.Lon));
         Debug.Log("Finished getting directions");
 		// Old step objects are destroyed before rebuilding so the list never holds rows from an
 		// earlier item.

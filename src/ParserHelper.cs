@@ -142,6 +142,10 @@ public class ParserHelper
 		public static bool TryParseField(string jsonText, string fieldName, out string token)
 		{
 				JSONNode node = JSON.Parse(jsonText);
+				token = null;
+				if (node == null) {
+						return false;
+				}
 				token = node[fieldName];
 				return token != null;
 		}
@@ -156,7 +160,7 @@ public class ParserHelper
 				events = new List<STL250Event>();
 				for (int i=0; i < node.Count; i++) {
 						STL250Event singleEvent = new STL250Event();
-						singleEvent.ID = node[i].Value;
+						singleEvent.ID = node[i]["id"];
 						singleEvent.Name = node[i]["title"];
 						singleEvent.Text = node[i]["description"];
 						singleEvent.IconURL = node[i]["image_url"];

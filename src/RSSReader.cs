@@ -60,9 +60,9 @@ public class RSSReader
 				STL250Event newsItem = new STL250Event();
 				newsItem.Name = nodeItem["title"].InnerText;
 				newsItem.OpenURL = nodeItem["link"].InnerText;
-				newsItem.Category = nodeItem["category"].InnerText;
-				string fullText = nodeItem["content"].InnerText;
-				Debug.Log(nodeItem["content"].InnerText);
+				newsItem.Category = nodeItem["category"] != null ? nodeItem["category"].InnerText : null;
+				string fullText = nodeItem["content"] != null ? nodeItem["content"].InnerText : string.Empty;
+				Debug.Log(fullText);
 				// &amp; is replaced last, so "&amp;quot;" ends as the literal "&quot;" rather than
 				// a quote.
 				fullText = fullText.Replace("&#39;", "'");

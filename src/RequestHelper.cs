@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -187,8 +188,8 @@ public static class RequestHelper
 		//Setup request params
 		Dictionary<string,string> reqParams = new Dictionary<string, string>() { 
 			{ kLimitParam, limit.ToString() },
-			{ kLatParam,  lat.ToString() },
-			{kLonParam, lon.ToString() }
+			{ kLatParam,  lat.ToString( CultureInfo.InvariantCulture ) },
+			{kLonParam, lon.ToString( CultureInfo.InvariantCulture ) }
 		};
 		
 		//Make web request
@@ -218,8 +219,8 @@ public static class RequestHelper
 		// Stored-item requests send the state in the query string and the last known device
 		// position in the body, taken from whatever the location service last reported.
 		Dictionary<string,string> params2 = new Dictionary<string, string>() { 
-			{ "lat", string.Empty + UnityEngine.Input.location.lastData.latitude },
-			{ "lon", string.Empty + UnityEngine.Input.location.lastData.longitude },
+			{ "lat", UnityEngine.Input.location.lastData.latitude.ToString( CultureInfo.InvariantCulture ) },
+			{ "lon", UnityEngine.Input.location.lastData.longitude.ToString( CultureInfo.InvariantCulture ) },
 			{ "limit", string.Empty + 50 }
 		};
 		

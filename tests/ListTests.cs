@@ -1,7 +1,10 @@
 // Lists: vault, missing with walking directions, redeemed, leaderboard, events and their
 // images; the server calls no screen makes yet (events feed, points, item details).
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -118,6 +121,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PlacesAreSentWithADecimalPointWhereTheLocaleWritesAComma()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			// 50 offers in Milwaukee come first on the server, which sends the 50 missing ones nearest the fix
+			JsonNode data = JsonNode.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "data.json")));
+			JsonArray offers = data["offers"].AsArray();
+			for (int id = 1000; id < 1050; id++) {
+				JsonNode far = offers[0].DeepClone();
+				far["id"] = id;
+				far["latitude"] = 43.04;
+				offers.Insert(0, far);
+			}
+			string dataFile = Path.GetTempFileName();
+			File.WriteAllText(dataFile, data.ToJsonString());
+			try {
+				using var game = new GameFixture(dataFile).Start();
+				game.Run("gps 41.8795 -87.6311");
+				game.SignUp();
+				Assert.Contains(Vault.nearbyItems, i => i.ID == "101");
+				Assert.Contains("State Street Deli", game.Run("tap Vault", "tap Missing", "screen"));
+				string map = game.Run("tap Riverwalk Kayaks", "screen");
+				Assert.Contains("text: 1 | Head", map);
+				Assert.DoesNotContain("No walking route found", map);
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+				File.Delete(dataFile);
+			}
+		}
+
+		[Fact]
 		public void MapShowsPlaceholderWhenNoRouteComesBack()
 		{
 			using var game = SignedIn();
@@ -172,6 +206,7 @@ namespace Tests
 			Assert.False(cell.icon.gameObject.activeSelf);
 			game.Run("tap Lakefront Run");
 			Assert.True(cell.isExpanded);
+			Assert.Equal(new[] { "1", "2", "3" }, Vault.events.Select(e => e.ID));
 		}
 
 		[Fact]
@@ -181,14 +216,18 @@ namespace Tests
 			string feed = Path.Combine(game.DataPath, "feed.xml");
 			File.WriteAllText(feed, @"<?xml version=""1.0""?><feed xmlns=""http://www.w3.org/2005/Atom""><title>News</title><link>https://events.example/</link><updated>2026-12-01</updated>
 <entry><title>Beach Clean-up</title><link>https://events.example/beach</link><category>cleanup</category>
-<content>&lt;img src=""https://events.example/beach.png"" /&gt;Bring gloves.&lt;br /&gt;Meet at &amp;quot;the pier&amp;quot;.</content></entry></feed>");
+<content>&lt;img src=""https://events.example/beach.png"" /&gt;Bring gloves.&lt;br /&gt;Meet at &amp;quot;the pier&amp;quot;.</content></entry>
+<entry><title>Park Walk</title><link>https://events.example/park</link></entry></feed>");
 			string error = "none yet";
 			RequestHelper.RequestEventsRSS(feed, e => error = e, 10);
 			game.Step(0.1f);
 			Assert.Null(error);
-			STL250Event ev = Assert.Single(Vault.events);
+			Assert.Equal(2, Vault.events.Count);
+			STL250Event ev = Vault.events[0], bare = Vault.events[1];
 			Assert.Equal(("Beach Clean-up", "https://events.example/beach", "cleanup", "https://events.example/beach.png"), (ev.Name, ev.OpenURL, ev.Category, ev.IconURL));
 			Assert.Equal("Bring gloves.\nMeet at \"the pier\".\n", ev.Text);
+			// an entry with no category or content is read all the same
+			Assert.Equal(("Park Walk", (string)null), (bare.Name, bare.Category));
 		}
 
 		[Fact]

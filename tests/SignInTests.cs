@@ -111,8 +111,16 @@ namespace Tests
 		public void SignInWithFacebookConnectsAndOpensMainScreen()
 		{
 			using var game = Game(out var log);
-			game.Run("tap Sign in with Facebook");
+			var logged = new StringWriter();
+			Application.LogCallback onLog = (text, stack, type) => logged.WriteLine(text);
+			Application.logMessageReceived += onLog;
+			try {
+				game.Run("tap Sign in with Facebook");
+			} finally {
+				Application.logMessageReceived -= onLog;
+			}
 			string token = FacebookCombo.getAccessToken(), id = null;
+			Assert.DoesNotContain(token, logged.ToString());
 			FacebookP31.instance.getMe((error, me) => id = me.id);
 			Assert.Contains("POST /api/connect -> 200", log.ToString());
 			Assert.Equal("facebook " + id, ServerAccount(game.Server, token));
@@ -132,6 +140,18 @@ namespace Tests
 			Assert.Equal(token, PlayerPrefs.GetString("AccessToken"));
 			Assert.Equal((int)LoginProvider.twitter, PlayerPrefs.GetInt("LoginMethod", -1));
 			Assert.Same(SceneController.MainScreen, game.Current);
+		}
+
+		[Fact]
+		public void CancelledTwitterAuthorizationOrAnAnswerWithNoTokenSignsNobodyIn()
+		{
+			using var game = Game(out var log);
+			typeof(LoginController).GetMethod("OnTwitterOauthCallback", BindingFlags.NonPublic | BindingFlags.Static)
+				.Invoke(null, new object[] { UniShare.PlatformType.Twitter, false });
+			game.Step(1);
+			Assert.DoesNotContain("/api/connect", log.ToString());
+			Assert.Same(SceneController.LoginScreen, game.Current);
+			Assert.False(ParserHelper.TryParseIAuthToken("", out string token));
 		}
 
 		// ---- remembered sign-in

@@ -27,7 +27,7 @@ namespace Server
 		const int MissingItemDistance = 15000;
 
 		class Offer { public int Id; public string SiteName, Description, Location, Image, OfferCode; public double Latitude, Longitude; public int ItemType, OfferType, Vendor; }
-		class Event { public string Title, Description, ImageUrl, Link, Location, StartDate, EndDate; }
+		class Event { public int Id; public string Title, Description, ImageUrl, Link, Location, StartDate, EndDate; }
 		class User
 		{
 			public string Email, Password, Username; public int Score;
@@ -323,8 +323,8 @@ namespace Server
 		static int Int ( string text, int fallback ) =>
 			string.IsNullOrEmpty( text ) ? fallback : int.TryParse( text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int n ) ? n : throw new Fail( 400, "not a number: " + text );
 
-		// Also takes a decimal comma, as a float printed in another culture has one.
+		// A number with a decimal point; one with a decimal comma is no number.
 		static double? Coord ( string text ) =>
-			double.TryParse( ( text ?? "" ).Trim().Replace( ',', '.' ), NumberStyles.Float, CultureInfo.InvariantCulture, out double d ) ? d : null;
+			double.TryParse( ( text ?? "" ).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double d ) ? d : null;
 	}
 }
