@@ -134,6 +134,7 @@ public class AR : MonoBehaviour {
 			foreach (GameObject go in mapMarkers){
 				GameObject.Destroy(go);
 			}
+			mapMarkers.Clear();
 		}
 		if (items == null){ return; }
 		
@@ -252,8 +253,11 @@ public class AR : MonoBehaviour {
 			// removed collected items
 			itemObjects.Remove(nearestARItem.SourceItem);
 			
-			// Picks again at once so the next tap cannot target the collected item; this is
-			// skipped while GPS is inaccurate.
+			// Picks again at once so the next tap cannot target the collected item; while GPS is
+			// inaccurate no pick is made, so the collected item's AR item goes instead.
+			if (!_GPSController.isAccurateEnough){
+				Destroy(nearestARItem.gameObject);
+			}
 			SetNearestItem();
 		}
 		

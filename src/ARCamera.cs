@@ -43,6 +43,8 @@ public class ARCamera : MonoBehaviour {
 			{
 			 	// Requests screen-sized capture at 25 fps; the device may choose another size.
 			 	wct = new WebCamTexture(devices[i].name, Screen.width, Screen.height, 25);
+				// The device reports the video rotation only once capture runs.
+				wct.Play ();
  
 			    Debug.Log ("Start camera capture " + wct.isPlaying + "\n" + wct.requestedHeight + "\n"+ wct.height);
 				// A 90 degree video rotation swaps width and height for the preview.

@@ -43,6 +43,9 @@ public class ARItem : MonoBehaviour
 
     private static string debugText = string.Empty;
 
+    // The prefab's own icon, shown again for items that are not a vendor's.
+    private Texture defaultIcon;
+
     // Use this for initialization
     void Start()
     {
@@ -132,8 +135,12 @@ public class ARItem : MonoBehaviour
     void SetItem(STL250Item newItem)
     {
         // newItem must not be null.
+        if (sourceItem == null)
+            defaultIcon = iconObj.material.mainTexture;
         sourceItem = newItem;
         if(newItem.IsVendorItem)
             iconObj.material.mainTexture = Resources.Load ("3d-trash-bottle") as Texture2D;
+        else
+            iconObj.material.mainTexture = defaultIcon;
     }
 }

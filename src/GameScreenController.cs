@@ -304,7 +304,7 @@ public class GameScreenController : STL250ScreenController
 	}
 	void OnScreenshotReady(string path)
 	{
-		Debug.Log("Got screenshot at path: "+path+"\nSuccessfull: "+File.Exists(path)+"\nSize: "+(new FileInfo(path)).Length);
+		Debug.Log("Got screenshot at path: "+path+"\nSuccessfull: "+File.Exists(path)+"\nSize: "+(File.Exists(path) ? (new FileInfo(path)).Length : 0));
 		StartCoroutine(loadSTex(path));
         Screenshot.SaveImageAtPathToGallery(path);
 	}
@@ -354,14 +354,14 @@ public class GameScreenController : STL250ScreenController
 
         if(newState == GameState.AR)
         {
+            // The split prefab is chosen before the buttons are built, as every Show puts the
+            // unified one back.
+            SceneController.TabBar.SetSplitColor();
             SceneController.TabBar.SetItems(new List<TabBarItem>
                 {
                     TabBarItem.Missing,
                     TabBarItem.Map
                 });
-            
-            
-            SceneController.TabBar.SetSplitColor();
         }
         else if(newState == GameState.Map)
         {

@@ -56,6 +56,8 @@ public class OnlineMapsTextureControl : OnlineMapsControlBase
     private void OnEnable()
     {
         api = GetComponent<OnlineMaps>();
+        // Removing first keeps the handler attached once however often the control is enabled.
+        api.OnChangePosition -= OnChangePosition;
         api.OnChangePosition += OnChangePosition;
         // Markers are set up before the first OnChangePosition call, so they are placed at once.
         foreach (var m in markers3D) m.Init(transform);

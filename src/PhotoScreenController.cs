@@ -115,7 +115,8 @@ public class PhotoScreenController : STL250ScreenController
 
     public override void OnSharePopupButtonClick(ShareButton button)
     {
-        AppController.ShareItem(currentItem, button, commentLabel.text, false);
+        // The placeholder prompt is not a comment, so nothing typed shares an empty one.
+        AppController.ShareItem(currentItem, button, commentLabel.text == commentPlaceholderText ? string.Empty : commentLabel.text, false);
     }
 
     #endregion Unity Monobehaviour functions

@@ -75,9 +75,8 @@ public class RedemptionScreenController : STL250ScreenController
 				Vault.vaultItems.Remove (currentItem);
 
 			if (onRedeemedScreen == null) {
-				// With no target screen set, this falls back to the redemption screen itself,
-				// which ShowScreen then skips as it is already current.
-				onRedeemedScreen = SceneController.RedemptionScreen;
+				// With no target screen set, this falls back to the list of redeemed items.
+				onRedeemedScreen = SceneController.RedeemedScreen;
 			}
 
 			if (onRedeemedScreen == SceneController.PointsScreen) {

@@ -44,8 +44,8 @@ public class SceneController : MonoBehaviour
 	/// </summary>
 	private static STL250ScreenController previousScreen;
 	/// <summary>
-	/// Non-null while a slide is running; a second ShowScreen then retargets the slide instead of
-	/// redoing setup.
+	/// Non-null while a slide is running; a second ShowScreen then retargets the running slide
+	/// instead of taking another snapshot.
 	/// </summary>
 	private static STL250ScreenController nextScreen;
 	
@@ -281,6 +281,10 @@ public class SceneController : MonoBehaviour
 			}
 			
 			SetupScreen (newScreen);
+		} else if (nextScreen != newScreen) {
+			// A new target during a slide replaces the first one, which was set up but never shown.
+			nextScreen.gameObject.SetActive (false);
+			SetupScreen (newScreen);
 		}
 		
 		// Next screen
@@ -319,9 +323,10 @@ public class SceneController : MonoBehaviour
 	
 	private static void ShowTransitionTex (bool show = true)
 	{
-		// The call toggles: an existing snapshot is always destroyed, even when show is true; a
-		// new one is made only when none exists.
+		// The call toggles: an existing snapshot is always destroyed with its texture, even when
+		// show is true; a new one is made only when none exists.
 		if (transTexObj) {
+			Destroy (transTexObj.GetComponent<UITexture> ().mainTexture);
 			Destroy (transTexObj);
 		} else if (show) {
 			Texture2D tex = new Texture2D (Screen.width, Screen.height, TextureFormat.RGB24, false);

@@ -269,11 +269,9 @@ public class TabBarController : MonoBehaviour
 		SetColorScheme(leftBgColor, rightBgColor);
 	}
 	
-	/// <summary>
-	/// Only the right background is coloured here, and leftColor is not used.
-	/// </summary>
 	private void SetColorScheme(Color leftColor, Color rightColor)
 	{
+		bgLeft.color = leftColor;
 		bgRight.color = rightColor;
 	}
 }

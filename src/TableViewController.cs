@@ -72,15 +72,14 @@ public abstract class TableViewController : STL250ScreenController
                 controller.sourceItem = item;
                 if (controller.numberLabel != null)
                 {
-                    // IndexOf finds the first equal entry, so if an entity appears twice, both
-                    // cells show the same number.
-                    controller.numberLabel.text = (newItems.IndexOf(item) + 1) + ".";
+                    controller.numberLabel.text = (i + 1) + ".";
                 }
                 // Reused cells may still be expanded from a previous load, so they are collapsed
                 // before the grid lays them out.
                 if (controller.isExpanded)
                 {
                     controller.Expand(false);
+                    lastExpandedCell = null;
                 }
             }
 

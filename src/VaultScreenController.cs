@@ -39,13 +39,13 @@ public class VaultScreenController : TableViewController
             if (item.OfferType == ItemOfferType.FunFact)
             {
                 itemController.redeemButton.gameObject.SetActive(false);
-                itemController.textLabel.bottomAnchor.absolute = 20;
+                itemController.textLabel.bottomAnchor.absolute = 0;
 				
             }
             else
             {
                 itemController.redeemButton.gameObject.SetActive(true);
-                itemController.textLabel.bottomAnchor.absolute = 0;
+                itemController.textLabel.bottomAnchor.absolute = 20;
             }
 			
 			if (itemController.shareButton != null) {

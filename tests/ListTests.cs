@@ -70,6 +70,10 @@ namespace Tests
 			Assert.True(second.isExpanded);
 			game.Run("tap State Street Deli");
 			Assert.False(second.isExpanded);
+			// a reload collapses the open cell, and the next tap opens only the one tapped
+			game.Run("tap Adams Street Roasters", "tap Missing", "tap Vault", "tap State Street Deli");
+			Assert.False(first.isExpanded);
+			Assert.True(second.isExpanded);
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@
 // how to play, offline warning, pause and resume.
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,24 @@ namespace Tests
 			Assert.Same(SceneController.EventsScreen, game.Current);
 			game.Run("tap Close", "tap Play");
 			Assert.Same(SceneController.NicknameScreen, game.Current); // the first Play
+		}
+
+		[Fact]
+		public void ATabTappedDuringASlideEndsOnItsScreenAndTheSnapshotIsFreed()
+		{
+			using var game = NewPlayer();
+			game.Driver.Tap(game.Find("Vault"));
+			game.Step(0.1f);
+			Assert.True(Driver.Sliding);
+			var snapshot = (GameObject)typeof(SceneController).GetField("transTexObj", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Texture texture = snapshot.GetComponent<UITexture>().mainTexture;
+			game.Driver.Tap(game.Find("Missing"));
+			Assert.True(game.WaitUntil(() => !Driver.Sliding));
+			game.Step(0.1f);
+			Assert.Same(SceneController.MissingScreen, game.Current);
+			Assert.True(SceneController.MissingScreen.gameObject.activeSelf);
+			Assert.False(SceneController.VaultScreen.gameObject.activeSelf);
+			Assert.True(texture == null);
 		}
 
 		[Fact]

@@ -55,6 +55,10 @@ namespace Tests
 			string ar = game.Screen();
 			Assert.DoesNotContain("Loading...", ar);
 			Assert.Contains("camera: preview on", ar);
+			// the camera image comes turned by 90 degrees, so the preview swaps width and height
+			float uiScale = UIRoot.list[0].transform.localScale.x;
+			Vector3 preview = AR.arCamera.cameraPreviewObj.transform.localScale;
+			Assert.Equal((-Screen.width * uiScale, -Screen.height * uiScale), (preview.x, preview.y));
 			Assert.Contains("(Label-TapCollect) | 17", ar);
 			Assert.Contains("ar item: Adams Street Roasters, 17 m", ar);
 			Assert.Contains("[Collect]", ar);
@@ -133,6 +137,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CollectingOnAnInaccurateFixLeavesNoARItemOnTheCollectedItem()
+		{
+			using var game = PlayAt(At17m + " 5");
+			game.Run(At17m + " 20", "tap Collect", "tap Next");
+			Assert.DoesNotContain("ar item: Adams Street Roasters", game.Screen());
+		}
+
+		[Fact]
+		public void AnItemOfNoVendorAfterAVendorsShowsThePrefabIcon()
+		{
+			using var game = PlayAt(At17m + " 5");
+			ARItem arItem = Object.FindObjectOfType<ARItem>();
+			Assert.Equal("3d-trash-bottle", arItem.iconObj.material.mainTexture.name);
+			game.Run(AtUnionStation + " 5", "wait 6");
+			Assert.Contains("ar item: Union Station Great Hall", game.Screen());
+			Assert.Same(arItem, Object.FindObjectOfType<ARItem>());
+			Assert.Same(AR.ARItemPrefab.GetComponent<ARItem>().iconObj.material.mainTexture, arItem.iconObj.material.mainTexture);
+		}
+
+		[Fact]
 		public void ItemImageThatFailsToLoadLeavesTheIcon()
 		{
 			using var game = PlayAt(At17m + " 5");
@@ -179,7 +203,9 @@ namespace Tests
 			game.Run("tap -", "tap -", "tap -");
 			Assert.Equal(16, mapNav.zoom);
 
+			SceneController.TabBar.splitButtonPrefab.layer = 9; // marks the buttons made from it
 			game.Run("tap Play");
+			Assert.Equal(9, game.Find("Missing").layer);
 			Assert.Equal(GameState.AR, GameScreenController.state);
 			string ar = game.Screen();
 			Assert.Contains("camera: preview on", ar);

@@ -68,6 +68,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RedeemWithNoScreenSetGoesToTheRedeemedList()
+		{
+			using var game = Collect(Offer);
+			game.Run("tap Redeem");
+			SceneController.RedemptionScreen.SetOnRedeemedScreen(null);
+			game.Run("type Pin 4821", "tap Redeem");
+			Assert.Same(SceneController.RedeemedScreen, game.Current);
+		}
+
+		[Fact]
 		public void WrongPinShowsErrorInPlaceOfItemText()
 		{
 			using var game = Collect(Offer);
@@ -140,7 +150,7 @@ namespace Tests
 			Assert.False(TwitterUni.instance.IsBinded);
 			game.Run("tap Share", "tap Twitter");
 			Assert.True(TwitterUni.instance.IsBinded);
-			Assert.Contains("tweet: Write a Comment... [image " + Item(photo).CapturedPhotoPath + "]", game.Printed);
+			Assert.Contains("tweet:  [image " + Item(photo).CapturedPhotoPath + "]", game.Printed);
 			Assert.Contains("alert: Twitter: Successfully posted to Twitter", game.Printed);
 			Assert.True(Item(photo).CollectionSharedToTwitter);
 			Assert.Equal("Next", photo.skipButtonLabel.text);
@@ -161,7 +171,7 @@ namespace Tests
 			using var game = Collect(FunFact);
 			PhotoScreenController photo = TakePhoto(game);
 			game.Run("tap Share", "tap Mail");
-			Assert.Contains("mail composer: to=Email subject=Leave It Better CC body=Write a Comment... attachment=" + Item(photo).CapturedPhotoPath, game.Printed);
+			Assert.Contains("mail composer: to=Email subject=Leave It Better CC body= attachment=" + Item(photo).CapturedPhotoPath, game.Printed);
 			Assert.DoesNotContain("popup:", game.Screen());
 		}
 

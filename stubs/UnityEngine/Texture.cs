@@ -126,7 +126,8 @@ namespace UnityEngine
 		public bool isFrontFacing { get; internal set; }
 	}
 
-	// One back-facing camera that plays and stops; frames stay blank.
+	// One back-facing camera that plays and stops; frames stay blank. Like a phone's, its size and
+	// its rotation (90 degrees, a portrait screen) are known only while it plays.
 	public class WebCamTexture : Texture
 	{
 		public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0", isFrontFacing = false } }; } }
@@ -137,7 +138,7 @@ namespace UnityEngine
 		public int requestedWidth { get; set; }
 		public int requestedHeight { get; set; }
 		public bool isPlaying { get; private set; }
-		public int videoRotationAngle { get { return 90; } }
+		public int videoRotationAngle { get { return isPlaying ? 90 : 0; } }
 		public override int width { get { return isPlaying ? requestedWidth : 16; } }
 		public override int height { get { return isPlaying ? requestedHeight : 16; } }
 		public void Play() { isPlaying = true; }

@@ -3,7 +3,7 @@
 // "<numeric user id>-<hash>", raises OnOauthCallBack(Twitter, true) and then Prime31's
 // TwitterManager.loginSucceededEvent. Share and ShareWithImage print "tweet: <text> [image <path>]"
 // through Host.Print and raise OnCallBack with SUCCESS; they fail, as the service would, when not
-// bound, with an empty text or a missing image. Everything is raised at once.
+// bound, with neither text nor image, or with a missing image. Everything is raised at once.
 using System;
 using System.IO;
 using UnityEngine;
@@ -79,7 +79,7 @@ public class TwitterUni
 	void Post(string command, string text, string imagePath)
 	{
 		string failure = !IsBinded ? "not authorized"
-			: string.IsNullOrEmpty(text) ? "missing status text"
+			: string.IsNullOrEmpty(text) && imagePath == null ? "missing status text"
 			: imagePath != null && !File.Exists(imagePath) ? "image not found: " + imagePath
 			: null;
 		if (failure == null) {
