@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Twitter1
+namespace Twitter
 {
     /// <summary>
     /// Token pair returned by the first step of the sign-in flow.
