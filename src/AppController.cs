@@ -255,9 +255,9 @@ public class AppController : MonoBehaviour {
 					
 					if(item!= null && !string.IsNullOrEmpty(item.CapturedPhotoPath))  {
 						var imageToPost = File.ReadAllBytes(item.CapturedPhotoPath);
-						FacebookP31.instance.postImage(imageToPost, text, onPhotoShared);
+						Facebook.instance.postImage(imageToPost, text, onPhotoShared);
 					} else {
-						FacebookP31.instance.postMessage(text, onPhotoShared);
+						Facebook.instance.postMessage(text, onPhotoShared);
 					}
 					
 					Debug.Log ("Post Complete");

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Prime31;
 
 public class LoginController
 {
@@ -11,7 +12,7 @@ public class LoginController
 
 
         FacebookAndroid.setSessionLoginBehavior(FacebookSessionLoginBehavior.SSO_ONLY);
-        FacebookP31.instance.debugRequests = true;
+        Facebook.instance.debugRequests = true;
 
 
         AppController.OnLoginInited();
@@ -76,7 +77,7 @@ public class LoginController
         if (!FacebookCombo.isSessionValid())
 		{
 		    FacebookCombo.loginWithReadPermissions( new string[] { "email" } );
-			FacebookP31.instance.accessToken = FacebookCombo.getAccessToken();
+			Facebook.instance.accessToken = FacebookCombo.getAccessToken();
 		}
     }
 
@@ -85,11 +86,11 @@ public class LoginController
         FacebookManager.preLoginSucceededEvent -= OnFBLogin;
         Debug.Log("Logged in to FB");
         string accessToken = string.Empty;
-        accessToken = FacebookP31.instance.accessToken;
+        accessToken = Facebook.instance.accessToken;
         Debug.Log("Facebook P31 Access Token is" + (string.IsNullOrEmpty(accessToken) ? " empty" : " set"));
         // The server login is sent only after Facebook returns the profile, because it needs the
         // email and provider user ID.
-        FacebookP31.instance.getMe( ( error, result ) =>
+        Facebook.instance.getMe( ( error, result ) =>
                                           {
             Debug.Log( "me err: " + ( error != null ? error.ToString() : "NULL11" ) );
             if (!string.IsNullOrEmpty(error))

@@ -121,7 +121,7 @@ namespace Tests
 			}
 			string token = FacebookCombo.getAccessToken(), id = null;
 			Assert.DoesNotContain(token, logged.ToString());
-			FacebookP31.instance.getMe((error, me) => id = me.id);
+			Prime31.Facebook.instance.getMe((error, me) => id = me.id);
 			Assert.Contains("POST /api/connect -> 200", log.ToString());
 			Assert.Equal("facebook " + id, ServerAccount(game.Server, token));
 			Assert.Equal(token, PlayerPrefs.GetString("AccessToken"));

@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Facebook plug-in (FacebookCombo, FacebookAndroid, FacebookP31,
+// Stand-in for Prime31's Facebook plug-in (FacebookCombo, FacebookAndroid, Facebook,
 // FacebookManager, FacebookUtils): no network. Sign-in always succeeds for the local account
 // (Prime31.SocialAccount), with a token made from it; publish_actions is missing until
 // reauthorizeWithPublishPermissions grants it; posts and share dialogs print what would be sent
@@ -42,7 +42,7 @@ public static class FacebookAndroid
 	{
 		accessToken = "fb-" + SocialAccount.Token("facebook");
 		permissions.UnionWith(readPermissions);
-		FacebookP31.instance.accessToken = accessToken;
+		Facebook.instance.accessToken = accessToken;
 		Debug.Log("Facebook: signed in as " + SocialAccount.Name);
 		FacebookManager.OnLoggedIn();
 	}
@@ -89,48 +89,48 @@ public class FacebookMeResult
 	public override string ToString() { return "{ id: " + id + ", email: " + email + " }"; }
 }
 
-/// <summary>Graph API calls; completion handlers get (error, result), error null on success.</summary>
-public class FacebookP31
-{
-	static FacebookP31 _instance;
-	public static FacebookP31 instance { get { return _instance ?? (_instance = new FacebookP31()); } }
-
-	public string accessToken;
-	public bool debugRequests;
-	int posts;
-
-	public void getMe(Action<string, FacebookMeResult> completionHandler)
-	{
-		if (string.IsNullOrEmpty(accessToken)) {
-			completionHandler("An active access token must be used to query information about the current user.", null);
-			return;
-		}
-		completionHandler(null, new FacebookMeResult { id = SocialAccount.UserId("facebook"), email = SocialAccount.Name });
-	}
-
-	public void postImage(byte[] image, string message, Action<string, object> completionHandler)
-	{
-		Post(message + " [image " + image.Length + " bytes]", completionHandler);
-	}
-
-	public void postMessage(string message, Action<string, object> completionHandler)
-	{
-		Post(message, completionHandler);
-	}
-
-	void Post(string what, Action<string, object> completionHandler)
-	{
-		if (string.IsNullOrEmpty(accessToken) || !FacebookUtils.hasPermission("publish_actions")) {
-			completionHandler("(#200) The user hasn't authorized the application to perform this action", null);
-			return;
-		}
-		Host.Print("facebook post: " + what);
-		completionHandler(null, new Dictionary<string, object> { { "id", SocialAccount.UserId("facebook") + "_" + (++posts) } });
-	}
-}
-
 namespace Prime31
 {
+	/// <summary>Graph API calls; completion handlers get (error, result), error null on success.</summary>
+	public class Facebook
+	{
+		static Facebook _instance;
+		public static Facebook instance { get { return _instance ?? (_instance = new Facebook()); } }
+
+		public string accessToken;
+		public bool debugRequests;
+		int posts;
+
+		public void getMe(Action<string, FacebookMeResult> completionHandler)
+		{
+			if (string.IsNullOrEmpty(accessToken)) {
+				completionHandler("An active access token must be used to query information about the current user.", null);
+				return;
+			}
+			completionHandler(null, new FacebookMeResult { id = SocialAccount.UserId("facebook"), email = SocialAccount.Name });
+		}
+
+		public void postImage(byte[] image, string message, Action<string, object> completionHandler)
+		{
+			Post(message + " [image " + image.Length + " bytes]", completionHandler);
+		}
+
+		public void postMessage(string message, Action<string, object> completionHandler)
+		{
+			Post(message, completionHandler);
+		}
+
+		void Post(string what, Action<string, object> completionHandler)
+		{
+			if (string.IsNullOrEmpty(accessToken) || !FacebookUtils.hasPermission("publish_actions")) {
+				completionHandler("(#200) The user hasn't authorized the application to perform this action", null);
+				return;
+			}
+			Host.Print("facebook post: " + what);
+			completionHandler(null, new Dictionary<string, object> { { "id", SocialAccount.UserId("facebook") + "_" + (++posts) } });
+		}
+	}
+
 	public enum FacebookSessionDefaultAudience
 	{
 		Everyone
