@@ -98,9 +98,9 @@ public class AR : MonoBehaviour {
 		Clear();
 	}
 	
-	public static void SetEventDelegate(GameObject objectName, string methodName){
-		Debug.Log("SET ED: " + objectName + "  " + methodName);
-		delegateObj = objectName;
+	public static void SetEventDelegate(GameObject targetObject, string methodName){
+		Debug.Log("SET ED: " + targetObject + "  " + methodName);
+		delegateObj = targetObject;
 		delegateMethod = methodName;
 	}
 	

@@ -64,10 +64,10 @@ public class LeaderboardScreenController : TableViewController
 
             // The points label shows the "score" entry of myRank; a missing key throws
             // KeyNotFoundException before the labels update.
-            int myRank = Vault.myRank["score"];
+            int myScore = Vault.myRank["score"];
             string name = PlayerPrefs.GetString("ProvidedName", string.Empty);
 
-			myPointsLabel.text = string.Empty + myRank;
+			myPointsLabel.text = string.Empty + myScore;
 			// A stored nickname overrides the name; an empty one keeps the label set in OnShow.
 			if (!string.IsNullOrEmpty(name))
 			{

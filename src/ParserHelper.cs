@@ -135,7 +135,7 @@ public class ParserHelper
 				return true;
 		}
 
-		public static bool TryParseIAuthToken(string jsonText, out string token) {
+		public static bool TryParseAuthToken(string jsonText, out string token) {
 				return TryParseField (jsonText, RequestHelper.kAccessTokenParam, out token);
 		}
 

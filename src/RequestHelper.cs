@@ -58,7 +58,7 @@ public static class RequestHelper
 			//Parsing auth token in responce
 			string authToken = string.Empty;
 			if ( provider == LoginProvider.velreria ) {
-				ParserHelper.TryParseIAuthToken( response, out authToken );
+				ParserHelper.TryParseAuthToken( response, out authToken );
 			} else {
 				// For third-party providers the token is not read from the response but taken from
 				// the caller's parameters, so paramsDict must contain access_token or this throws
@@ -215,10 +215,10 @@ public static class RequestHelper
 		string url = "https://offers-api.example/api/offers";
 		
 		//Setup request params
-		Dictionary<string,string> params1 = new Dictionary<string, string>() { { kStateParam, storageParamNames[type] } };
+		Dictionary<string,string> reqParams = new Dictionary<string, string>() { { kStateParam, storageParamNames[type] } };
 		// Stored-item requests send the state in the query string and the last known device
 		// position in the body, taken from whatever the location service last reported.
-		Dictionary<string,string> params2 = new Dictionary<string, string>() { 
+		Dictionary<string,string> jsonFields = new Dictionary<string, string>() { 
 			{ "lat", UnityEngine.Input.location.lastData.latitude.ToString( CultureInfo.InvariantCulture ) },
 			{ "lon", UnityEngine.Input.location.lastData.longitude.ToString( CultureInfo.InvariantCulture ) },
 			{ "limit", string.Empty + 50 }
@@ -226,7 +226,7 @@ public static class RequestHelper
 		
 		//Make web request
 		AppController controller = AppController.Controller;
-		controller.StartCoroutine( RequestItems( url, params1, callback, type, params2 ) );
+		controller.StartCoroutine( RequestItems( url, reqParams, callback, type, jsonFields ) );
 	}
 	
 	public static void RequestLeaderboard ( Action<string> callback ) {

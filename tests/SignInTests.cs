@@ -151,7 +151,7 @@ namespace Tests
 			game.Step(1);
 			Assert.DoesNotContain("/api/connect", log.ToString());
 			Assert.Same(SceneController.LoginScreen, game.Current);
-			Assert.False(ParserHelper.TryParseIAuthToken("", out string token));
+			Assert.False(ParserHelper.TryParseAuthToken("", out string token));
 		}
 
 		// ---- remembered sign-in
