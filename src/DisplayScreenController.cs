@@ -36,8 +36,7 @@ public class DisplayScreenController : STL250ScreenController  {
 		itemTextScroll.ResetPosition();
 		itemTitleLabel.text = item.Title;
 		itemIcon.spriteName = item.IsVendorItem? "3d-trash-bottle" : "3d-trash-bottle";
-		// Vendor items show 3 points and other items show 5.
-		pointsLabel.text = "" + (item.IsVendorItem? 3 : 5);
+		pointsLabel.text = "" + (item.IsVendorItem? AppProperties.Points4VendorItemCollected : AppProperties.Points4ItemCollected);
 
 		// Fun facts can only be shared; every other offer type can only be redeemed.
 		bool isFunFact = (item.OfferType == ItemOfferType.FunFact);

@@ -47,7 +47,7 @@ public class DistanceIndicatorController : MonoBehaviour {
 		TweenPosition tween = GetComponentInChildren<TweenPosition>();
 		tween.from = transform.localPosition;
 		tween.to = transform.localPosition.SetX(show? visibleX-10 : hiddenX-80);
-		tween.duration = 0.2f;
+		tween.duration = AppProperties.SHORT_ANIMATION_DURATION;
 		tween.ResetToBeginning();
 		tween.PlayForward();
 		shown = show;

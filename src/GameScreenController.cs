@@ -191,8 +191,7 @@ public class GameScreenController : STL250ScreenController
             lastUpdatedLat = UnityEngine.Input.location.lastData.latitude;
             lastUpdatedLon = UnityEngine.Input.location.lastData.longitude;
 
-            // Search arguments 15000 and 50 are passed through to Vault.LoadNearbyItems as given.
-            Vault.LoadNearbyItems(OnNearbyItemsUpdated, Input.location.lastData.latitude, Input.location.lastData.longitude, 15000, 50);
+            Vault.LoadNearbyItems(OnNearbyItemsUpdated, Input.location.lastData.latitude, Input.location.lastData.longitude, AppProperties.MissingItemDistance, AppProperties.MaxMissingItems);
         }
         else if(difference > scanCakeDistance)
         {
@@ -605,7 +604,7 @@ public class GameScreenController : STL250ScreenController
         widget.bottomAnchor.target = null;
 
         TweenPosition tween = loadingUI.AddComponent<TweenPosition>();
-        tween.duration = 0.2f;
+        tween.duration = AppProperties.SHORT_ANIMATION_DURATION;
         tween.from = loadingUI.transform.localPosition;
         // SetY on the local position is assumed to return a modified copy; Screen.height moves the
         // overlay above the visible area.

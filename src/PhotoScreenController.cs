@@ -97,10 +97,10 @@ public class PhotoScreenController : STL250ScreenController
         // no points screen is shown.
         int totalPoints = 0;
         if (currentItem.CollectionSharedToTwitter) {
-            totalPoints += 3;
+            totalPoints += AppProperties.Points4CollectedItemShare;
         }
         if (currentItem.CollectionSharedToFacebook) {
-            totalPoints += 3;
+            totalPoints += AppProperties.Points4CollectedItemShare;
         }
         if (totalPoints != 0) 
         {

@@ -69,8 +69,8 @@ public class RadarController : MonoBehaviour
 
 		foreach (STL250Item item in items) {
 			item.Distance = Navigation.lldiff (lastLat, lastLon, item.Lat, item.Lon);
-			// Items 1000 or more away are dropped from the radar.
-			if (item.Distance.magnitude < 1000) {
+			// Items RadarDistance or more away are dropped from the radar.
+			if (item.Distance.magnitude < AppProperties.RadarDistance) {
 				reducedItems.Add (item);
 			}
 		}
@@ -85,9 +85,9 @@ public class RadarController : MonoBehaviour
 		});
 
 		// Get closest items
-		if (reducedItems.Count > 15) {
-			// Only the 15 nearest are kept; the list is sorted first so these are the closest.
-			reducedItems = reducedItems.GetRange (0, 15);
+		if (reducedItems.Count > AppProperties.RadarMaxItems) {
+			// Only the nearest RadarMaxItems are kept; the list is sorted first.
+			reducedItems = reducedItems.GetRange (0, AppProperties.RadarMaxItems);
 		}
 
 		// Scale is set by the farthest kept item, at least 100, so a single item 30 away sits at

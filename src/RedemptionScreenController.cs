@@ -80,8 +80,7 @@ public class RedemptionScreenController : STL250ScreenController
 			}
 
 			if (onRedeemedScreen == SceneController.PointsScreen) {
-				// The points screen is given the item with 3 points instead of the default 5.
-				SceneController.PointsScreen.SetItem(currentItem, 3);
+				SceneController.PointsScreen.SetItem(currentItem, AppProperties.Points4ItemRedeemed);
 			}
 
 			SceneController.ShowScreen (onRedeemedScreen, Transition.FromRight);

@@ -180,7 +180,7 @@ public static class RequestHelper
 		}, new Dictionary<string,string>() { { kPinParam, pin }, { kOfferIdParam, item.ID } } ) );
 	}
 	
-	public static void RequestNearbyItems ( Action<string> callback, float lat, float lon, int rad, int limit = 50 ) {
+	public static void RequestNearbyItems ( Action<string> callback, float lat, float lon, int rad, int limit = AppProperties.MaxMissingItems ) {
 		
 		//Request web url
 		string url = "https://offers-api.example/api/offers";
@@ -251,7 +251,7 @@ public static class RequestHelper
 				callback ( "Can't parse users list" );
 			}
 			
-		}, new Dictionary<string,string>() { { kPlayerCountParam, 50.ToString() } } ) );
+		}, new Dictionary<string,string>() { { kPlayerCountParam, AppProperties.LeaderboardPlayersLimit.ToString() } } ) );
 	}
 	
 	/// <summary>
@@ -370,9 +370,8 @@ public static class RequestHelper
 			Vault.nearbyItems = items.Except( Vault.pending4ClaimItems ).ToList();
 			break;
 		case StorageType.Missing:
-			// Missing items are capped at 50 before being placed on the map, e.g. 73 parsed items
-			// keep indices 0 to 49.
-			Vault.missingItems = items.Count < 50 ? items : items.GetRange( 0, 50 ) ;
+			// Missing items are capped at MaxMissingItems before being placed on the map.
+			Vault.missingItems = items.Count < AppProperties.MaxMissingItems ? items : items.GetRange( 0, AppProperties.MaxMissingItems ) ;
 			AR.SetMapItems( Vault.missingItems, false,true);
 			break;
 		case StorageType.Vault:

@@ -301,7 +301,7 @@ public class SceneController : MonoBehaviour
 				tweener = controller.uiContainer.gameObject.AddComponent<TweenPosition> ();
 			}
 			
-			tweener.duration = 0.4f;
+			tweener.duration = AppProperties.SCREEN_TRANSITION_DURATION;
 			// The tween moves the whole container from 1.25 screen widths off one side to 0; with
 			// a 1080 px screen it starts at x = 1350 or -1350.
 			tweener.from = newScreen.transform.localPosition.SetX (transition == Transition.FromRight ? Screen.width * 1.25f : -Screen.width * 1.25f);

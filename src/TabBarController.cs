@@ -119,7 +119,7 @@ public class TabBarController : MonoBehaviour
         tween.to = transform.localPosition.SetY(show ? visibleY : hiddenY - 200);
         // A duration of zero makes the tween land on its target at once, which is how Start hides
         // the bar without a visible slide.
-        tween.duration = animated ? 0.2f : 0;
+        tween.duration = animated ? AppProperties.SHORT_ANIMATION_DURATION : 0;
         // Resetting before playing restarts the tween from the current position, even if a
         // previous slide is still running.
         tween.ResetToBeginning();
