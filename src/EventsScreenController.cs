@@ -15,7 +15,7 @@ public class EventsScreenController : TableViewController {
 	protected override void SetupItemCell(GameObject itemCellObj, STL250Entity entity) {
 		STL250Event item = entity as STL250Event;
 		UIWidget widget = itemCellObj.GetComponent<UIWidget>();
-		widget.width = (int)(Screen.width - AppProperties.SCREEN_BORDER*2);
+		widget.width = Screen.width - AppProperties.SCREEN_BORDER*2;
 		widget.height = AppProperties.EVENT_ITEM_HEIGHT;
 		
 		TableItemController tableItemController = itemCellObj.GetComponent<TableItemController>();
@@ -29,9 +29,9 @@ public class EventsScreenController : TableViewController {
 	}
 	
 	protected override void SetupGrid() {
-		grid.cellWidth = (int)(Screen.width - AppProperties.SCREEN_BORDER * 2);
+		grid.cellWidth = Screen.width - AppProperties.SCREEN_BORDER * 2;
 		// The extra 10 matches itemsDistance, the spacing between cells.
-		grid.cellHeight = (int)AppProperties.EVENT_ITEM_HEIGHT + 10;
+		grid.cellHeight = AppProperties.EVENT_ITEM_HEIGHT + 10;
 		grid.Reposition();
 		grid.itemsDistance = 10;
 		grid.repositionByItemHeight = true;

@@ -10,16 +10,16 @@ public class GUITextureSize : MonoBehaviour {
       
        //resize the image size to fill the screen
        Rect r = guiTexture.pixelInset;
-       float scale1 = (float)Screen.width / (float)guiTexture.texture.width;
-       float scale2 = (float)Screen.height / (float)guiTexture.texture.height;
+       float scale1 = (float)Screen.width / guiTexture.texture.width;
+       float scale2 = (float)Screen.height / guiTexture.texture.height;
        // The larger scale makes the image cover the whole screen and crop the overflow. For a
        // 1920x1080 screen and a 1024x1024 texture, the image becomes 1920x1920.
        if (scale1 > scale2) {
-           r.width = (float)Screen.width;
-           r.height = (float)scale1 * guiTexture.texture.height;
+           r.width = Screen.width;
+           r.height = scale1 * guiTexture.texture.height;
        } else {
-           r.height = (float)Screen.height;
-           r.width = (float)scale2 * guiTexture.texture.width;
+           r.height = Screen.height;
+           r.width = scale2 * guiTexture.texture.width;
        }
        // Negative half offsets centre the image on its position.
        r.x = r.width / -2;

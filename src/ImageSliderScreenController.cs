@@ -65,7 +65,7 @@ public class ImageSliderScreenController : STL250ScreenController
             // In a portrait panel slides fit the width; otherwise they fit the height.
             bool fitWidth =  scrollView.width < scrollView.height ;
 
-            child.aspectRatio = ((float)child.width) / ((float)child.height);
+            child.aspectRatio = (float)child.width / child.height;
             child.keepAspectRatio = fitWidth ? UIWidget.AspectRatioSource.BasedOnWidth : UIWidget.AspectRatioSource.BasedOnHeight;
             
             if(fitWidth)

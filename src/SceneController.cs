@@ -236,7 +236,7 @@ public class SceneController : MonoBehaviour
 	{
 		UIWidget backButton = webViewObj.backButton.GetComponent<UIWidget> ();
 		backButton.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
-		backButton.aspectRatio = (float)AppProperties.NAVBAR_ITEM_WIDTH / (float)AppProperties.NAVBAR_ITEM_HEIGHT;
+		backButton.aspectRatio = (float)AppProperties.NAVBAR_ITEM_WIDTH / AppProperties.NAVBAR_ITEM_HEIGHT;
 		backButton.height = AppProperties.NAVBAR_ITEM_HEIGHT;
 		backButton.bottomAnchor.absolute = -AppProperties.NAVBAR_ITEM_HEIGHT;
 		
