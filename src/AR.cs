@@ -141,10 +141,8 @@ public class AR : MonoBehaviour {
 		Debug.Log("Setting map items " + items.Count);
 		
 		if (items != null){
-			float geoLat = 46.488f;
-			float geoLong = 30.7335f;
-			geoLat = Input.location.lastData.latitude;
-			geoLong = Input.location.lastData.longitude;
+			float geoLat = Input.location.lastData.latitude;
+			float geoLong = Input.location.lastData.longitude;
 			foreach (STL250Item item in items){
 				// Distances come from the last GPS fix on each call; SetNearestItem only reads
 				// them and never recomputes.

@@ -68,12 +68,8 @@ public class ARItem : MonoBehaviour
         if (sourceItem != null && Input.location.status == LocationServiceStatus.Running)
         {
             debugText = "Source Item Exist";
-            float latitude = 0.0f, longitude = 0.0f;
-
-            latitude = Input.location.lastData.latitude;
-            longitude = Input.location.lastData.longitude;
-
-            float scale = 0.0f;
+            float latitude = Input.location.lastData.latitude;
+            float longitude = Input.location.lastData.longitude;
 
             Vector2 diff = Navigation.lldiff(latitude, longitude, sourceItem.Lat, sourceItem.Lon);
 
@@ -90,7 +86,7 @@ public class ARItem : MonoBehaviour
                 mTransform.localPosition = arcam.transform.forward * FREEZE_ICON_DIST;
 
                 mTransform.localPosition -= Vector3.up;
-                iconObj.renderer.enabled = GameScreenController.state == GameState.AR ? true : false;
+                iconObj.renderer.enabled = GameScreenController.state == GameState.AR;
                 labelObj.SetActive(false);
             }
             else
@@ -102,7 +98,7 @@ public class ARItem : MonoBehaviour
             {
                 Debug.Log("Object in sight!");
 
-                iconObj.renderer.enabled = GameScreenController.state == GameState.AR ? true : false;
+                iconObj.renderer.enabled = GameScreenController.state == GameState.AR;
 
                 if (diff.magnitude > CATCH_DISTANCE)
                 {
@@ -120,7 +116,7 @@ public class ARItem : MonoBehaviour
             mTransform.LookAt(mTransform.position * 2.0f );
             // Scale grows linearly from 1 at 0 m to 100 at 1000 m, so 500 m gives 50.5; anything
             // farther stays at 100.
-            scale = Mathf.Clamp(Mathf.Lerp(MIN_SCALE, MAX_SCALE , diff.magnitude / 1000.0f), MIN_SCALE, MAX_SCALE);
+            float scale = Mathf.Clamp(Mathf.Lerp(MIN_SCALE, MAX_SCALE , diff.magnitude / 1000.0f), MIN_SCALE, MAX_SCALE);
 
             mTransform.localScale = new Vector3(scale, scale, scale);
             // Distance is in metres here, so 91.44 m reads as 100 yards.

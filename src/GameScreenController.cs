@@ -336,7 +336,7 @@ public class GameScreenController : STL250ScreenController
         }
 
         SceneController.NavBar.ShowRadar = (newState == GameState.AR);
-        SceneController.NavBar.ShowBackButton = (newState == GameState.AR) ? true : false;
+        SceneController.NavBar.ShowBackButton = (newState == GameState.AR);
 
         cakeTapButton.SetActive( newState == GameState.AR );
         mapUI.SetActive(newState == GameState.Map);

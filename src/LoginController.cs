@@ -29,9 +29,7 @@ public class LoginController
 			if (method == LoginProvider.none)
                 return false;
 
-			bool isLogged = PlayerPrefs.HasKey("AccessToken");
-			
-			return isLogged;
+			return PlayerPrefs.HasKey("AccessToken");
 		}
 	}
 
@@ -85,8 +83,7 @@ public class LoginController
 	{
         FacebookManager.preLoginSucceededEvent -= OnFBLogin;
         Debug.Log("Logged in to FB");
-        string accessToken = string.Empty;
-        accessToken = Facebook.instance.accessToken;
+        string accessToken = Facebook.instance.accessToken;
         Debug.Log("Facebook P31 Access Token is" + (string.IsNullOrEmpty(accessToken) ? " empty" : " set"));
         // The server login is sent only after Facebook returns the profile, because it needs the
         // email and provider user ID.

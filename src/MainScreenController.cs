@@ -143,10 +143,8 @@ public class MainScreenController : STL250ScreenController {
 
     public override void OnSharePopupButtonClick(ShareButton button)
     {
-        string shareLink;
-
         // The same store link is shared whichever button was pressed.
-        shareLink = "https://play.google.com/store/apps/details?id=YOUR_APP_ID";
+        string shareLink = "https://play.google.com/store/apps/details?id=YOUR_APP_ID";
 
         AppController.ShareLink(shareLink, button);
     }

@@ -94,10 +94,8 @@ public class RSSReader
 						// for that sentence.
 						while (sentence.Contains("<"))
 						{
-								int position = 0;
-								int end = 0;
-								position = sentence.IndexOf("<");
-								end = sentence.IndexOf(">", position + 1);
+								int position = sentence.IndexOf("<");
+								int end = sentence.IndexOf(">", position + 1);
 								if (end == -1)
 								{
 										break;

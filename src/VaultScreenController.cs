@@ -27,7 +27,7 @@ public class VaultScreenController : TableViewController
         
 
         // The location, when present, goes below the title after a blank line.
-        itemController.titleLabel.text = item.Title + (string.IsNullOrEmpty(item.Location) ? string.Empty : "\n\n" + item.Location); ;
+        itemController.titleLabel.text = item.Title + (string.IsNullOrEmpty(item.Location) ? string.Empty : "\n\n" + item.Location);
         itemController.textLabel.text = item.Text;
         itemController.eventReceiver = gameObject;
 
